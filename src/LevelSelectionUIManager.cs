@@ -173,7 +173,7 @@ public class LevelSelectionUIManager : MonoBehaviour
                                 {
                                     GameManager.Instance.Coins += 500;
                                     GameManager.Instance.Raise_OnCoinsUpdated(GameManager.Instance.Coins);
-                                    if(UIArabic.currentLangauge == eLanguageType.ARABIC)
+                                    if(UIArabic.currentLangauge == Langauge.Arabic)
                                         _coinsTxt.GetComponent<UIArabic>().SetText(ArabicFix.Fix(GameManager.Instance.Coins.ToString()), string.Empty);
                                     else 
                                         _coinsTxt.text = GameManager.Instance.Coins.ToString();

@@ -28,6 +28,7 @@ public class MainMenuUIManager : MonoBehaviour
 
 	public void StartSinglePlayer()
 	{
+        SceneManager.LoadScene("LevelSelection");
 	}
 
 	public void StartMuliplayer()

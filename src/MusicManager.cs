@@ -73,6 +73,7 @@ public class MusicManager : MonoBehaviour
     public void Stop()
     {
         GetComponent<AudioSource>().Pause();
+        CancelInvoke("Play");
 
     }
     public void Continue()
