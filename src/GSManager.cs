@@ -18,7 +18,6 @@ public enum ChallengeRequestState { Sent, Requested, Accepted, Started, Declined
 /// </summary>
 public enum GSResgisterationResponse { Succeeded, DisplayNameTaken, Failed }
 
-
 /// <summary>
 /// The multiplayer client over the GameSparks backend: sign-in, matchmaking and one challenge at a
 /// time, told to the screens through its events.
@@ -63,7 +62,7 @@ public class GSManager : MonoBehaviour
         ChallengeDeclinedMessage.Listener = message => SetState(ChallengeRequestState.Declined, message.Message ?? string.Empty);
         ChallengeExpiredMessage.Listener = message => SetState(ChallengeRequestState.Expired);
         ChallengeWithdrawnMessage.Listener = message => SetState(ChallengeRequestState.Withdrawn);
-        ChallengeTurnTakenMessage.Listener = message => { IsMyTurn = true; OnChallengeTurnTaken?.Invoke(message.ScriptData.GetBoolean("correct") == true); };
+        ChallengeTurnTakenMessage.Listener = OnTurnTaken;
         ChallengeWonMessage.Listener = message => OnEnded(message.ScriptData, false);
         ChallengeLostMessage.Listener = message => OnEnded(message.ScriptData, false);
         ChallengeDrawnMessage.Listener = message => OnEnded(message.ScriptData, true);
@@ -192,6 +191,12 @@ public class GSManager : MonoBehaviour
                 IsMyTurn = false;
             callback(!response.HasErrors);
         });
+    }
+
+    private void OnTurnTaken(ChallengeTurnTakenMessage message)
+    {
+        IsMyTurn = true;
+        OnChallengeTurnTaken?.Invoke(message.ScriptData.GetBoolean("correct").Value);
     }
 
     private void OnEnded(GSData data, bool isDraw)

@@ -39,7 +39,7 @@ static partial class Scenes
         Btn("Music", canvas, music.OneButtonMusic);
     }
 
-    /// <summary>The inactive shop panel: a Buy button for each ShopItems product, WatchAD and Close, and its coins label.</summary>
+    /// <summary>The inactive shop panel: a Buy button for each ShopItems product, Restore, WatchAD and Close, and its coins label.</summary>
     static GameObject ShopPanel(Transform canvas)
     {
         var panel = Obj("ShopPanel", canvas, false);
@@ -50,6 +50,7 @@ static partial class Scenes
             int item = i;
             Btn("Buy " + (ShopItems)i, panel.transform, () => shop.Buy(item));
         }
+        Btn("Restore", panel.transform, () => GameObject.FindGameObjectWithTag("Manager").GetComponent<Purchaser>().RestorePurchases());
         Btn("WatchAD", panel.transform, shop.WatchAD);
         Btn("Close", panel.transform, shop.Close);
         return panel;

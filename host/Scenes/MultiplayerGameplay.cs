@@ -64,7 +64,9 @@ static partial class Scenes
 
         Set(ui, "coinsIcon", Obj("CoinIcon", canvas));
         Set(ui, "coinsTxt", Label("Coins", canvas).GetComponent<UIArabic>());
-        Set(ui, "remove2AnswersBtn", Btn("Remove2", canvas, ui.Remove2));
+        var remove2 = Btn("Remove2", canvas, ui.Remove2);
+        remove2.interactable = false;
+        Set(ui, "remove2AnswersBtn", remove2);
         Set(ui, "remove2Cost", 1000);
         Set(ui, "solveBtn", Btn("Solve", canvas, ui.Solve));
         Set(ui, "solveCost", 1000);

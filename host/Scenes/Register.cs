@@ -9,9 +9,10 @@ static partial class Scenes
         Engine.RegisterScene(GameManager.Scene_MainMenu, MainMenu);
         Engine.RegisterScene(GameManager.Scene_LevelSelection, LevelSelection);
         Engine.RegisterScene(GameManager.Scene_GamePlay, Gameplay);
-
         Engine.RegisterScene(GameManager.Scene_Options, Options);
         Engine.RegisterScene(GameManager.Scene_MultiplayerLobby, MultiplayerLobby);
         Engine.RegisterScene(GameManager.Scene_MultiplayerGameplay, MultiplayerGameplay);
+        Engine.RegisterScene("AccessTokenMenu", AccessTokenMenu);
+        Engine.RegisterScene("AppLinks", AppLinks);
     }
 }

@@ -48,7 +48,7 @@ namespace GameSparks.Core
     public static class GS
     {
         public static Action<bool> GameSparksAvailable;
-        public static bool Available { get; internal set; }
+        internal static bool Available;
 
         static GS()
         {
@@ -62,7 +62,7 @@ namespace GameSparks.Core
     {
         internal const float Reply = 0.5f, Moment = 3f, Expiry = 10f;
         internal static readonly GSPlayer Me = new GSPlayer { Id = "local", DisplayName = "Player", ExternalIds = new GSData(), Online = true };
-        public static readonly List<GSPlayer> Players = Load();
+        internal static readonly List<GSPlayer> Players = Load();
         internal static GSChallenge challenge;
         internal static int searches, count;
         static readonly List<KeyValuePair<float, Action>> queue = new List<KeyValuePair<float, Action>>();
@@ -134,7 +134,8 @@ namespace GameSparks.Core
             if (correct) c.myScore++;
             c.NextPlayer = c.opponent.Id;
             if (Over(c)) return;
-            Later(Moment, () => { if (challenge == c) TakeTurn(UnityEngine.Random.Range(0, 2) == 1); });
+            int theirTurns = c.theirTurns;
+            Later(Moment, () => { if (challenge == c && c.theirTurns == theirTurns) TakeTurn(UnityEngine.Random.Range(0, 2) == 1); });
         }
 
         static bool Over(GSChallenge c)

@@ -1,0 +1,31 @@
+using System;
+using Xunit;
+
+public class ArabicFixTests
+{
+    // Latin text passes the shaping unchanged, so these show the wrapping alone.
+    [Theory]
+    [InlineData("aaa bbb ccc", 75, "aaa bbb\nccc")]
+    [InlineData("aaa bb ccc", 70, "aaa bb \nccc")]
+    [InlineData("well-known", 50, "well-\nknown")]
+    [InlineData("aaa\tbbb", 50, "aaa\t\nbbb")]
+    [InlineData("abcdefghij", 40, "abc-\ndef-\nghij")]
+    [InlineData("ab abcdefgh", 40, "ab \nabc-\ndef-\ngh")]
+    public void WrapsAtOneCharacterPer10UnitsHyphenatingLongWords(string text, float width, string shown)
+    {
+        Assert.Equal(shown, ArabicFix.Fix(text, false, false, width));
+    }
+
+    [Fact]
+    public void WrapsBeforeShapingAndShapesEachLineOnItsOwn()
+    {
+        Assert.Equal(" \uFE90\uFE91\n\u0661\u0662", ArabicFix.Fix("بب 12", 30));
+    }
+
+    [Fact]
+    public void WidthsUnder10UnitsOrPastTheShortRangeThrow()
+    {
+        Assert.Throws<ArgumentOutOfRangeException>(() => ArabicFix.Fix("ab", 9));
+        Assert.Throws<OverflowException>(() => ArabicFix.Fix("ab", 40000));
+    }
+}

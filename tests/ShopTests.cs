@@ -1,0 +1,168 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using GoogleMobileAds.Api;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class ShopTests
+{
+    static readonly string Prefs = HostRun.NewPrefs("{\"Language\":1,\"FirstTime\":1,\"offseteuro\":18}");
+    const string Buys = "tap Buy No_ads\ntap Buy coins_1000\ntap Buy coins_2000\ntap Buy coins_4000\ntap Buy coins_10000\ntap Buy coins_500\n";
+    // Steps: 1 Shop, 2-7 Buy, 8 Restore, 9 WatchAD, 10 Close, 11-12 Help, 13-17 shop from LevelSelection's buy-coins panel,
+    // 18-20 a wrong answer with music off, 21-23 back to the menu, 24-29 the music buttons.
+    static readonly Lazy<string[]> First = new Lazy<string[]>(() => HostRun.Play("tap Shop\n" + Buys +
+        "tap Restore\ntap WatchAD\ntap Close\ntap Help\ntap CloseHelp\ntap Play\ntap Legends\ntap Yes\ntap ToShop\ntap Close\n" +
+        "tap Euro2016\ntap QuestionCard\ntap Answer1\ntap Back\ntap Back\ntap Back\n" +
+        "tap MusicOn\ntap MusicOff\nwait 60\ntap Music\ntap Music\ntap Music", Prefs).Split("\n> "));
+    // The next start with no coins: step 4 Gameplay, 5-6 shop from the out-of-coins panel and closed, 7 the right answer.
+    static readonly Lazy<string[]> Next = new Lazy<string[]>(() =>
+    {
+        _ = First.Value;
+        var prefs = JsonNode.Parse(File.ReadAllText(Prefs)).AsObject();
+        prefs["Coins"] = 0;
+        File.WriteAllText(Prefs, prefs.ToJsonString());
+        return HostRun.Play("wait 60\ntap Play\ntap Euro2016\ntap QuestionCard\ntap ToShop\ntap Close\ntap Answer2\nwait 60\ntap Back", Prefs).Split("\n> ");
+    });
+
+    [Fact]
+    public void EachBuyButtonStartsItsProductsPurchaseWhichFailsUnpaid()
+    {
+        var s = First.Value;
+        Assert.Contains("tap: Buy No_ads | Buy coins_1000 | Buy coins_2000 | Buy coins_4000 | Buy coins_10000 | Buy coins_500 | Restore | WatchAD | Close | Play", s[1]);
+        var ids = new[] { "removeads_1", "coins_1000", "coins_2000", "coins_4000", "coins_10000", "coins_500" };
+        for (int i = 0; i < 6; i++)
+        {
+            Assert.Contains("log: Purchasing product asychronously: 'com.garvario.quiz." + ids[i] + "'\nlog: OnPurchaseFailed: FAIL. Product: 'com.garvario.quiz." + ids[i] + "', PurchaseFailureReason: PaymentDeclined\n", s[i + 2]);
+            Assert.Contains("Coins: 500\n", s[i + 2]);
+        }
+        Assert.Contains("BuyCoinsNoAdsMessage: Not enough coins", s[15]);
+        Assert.Contains("| Buy No_ads |", s[16]);
+        Assert.Contains("OutOfCoinsMessage: Not enough coins", Next.Value[4]);
+        Assert.Contains("| Buy No_ads |", Next.Value[5]);
+    }
+
+    [Fact]
+    public void StoreIsSetUpOnceAtLaunchAndRestoreIsNotSupported()
+    {
+        var s = First.Value;
+        Assert.Single(s, x => x.Contains("OnInitialized"));
+        Assert.Contains("log: OnInitialized: PASS\nlog: Available items:\nlog: com.garvario.quiz.coins_1000 -", s[0]);
+        Assert.Contains("log: com.garvario.quiz.removeads_1 -", s[0]);
+        Assert.Contains("log: RestorePurchases FAIL. Not supported on this platform. Current = Android\n", s[8]);
+    }
+
+    [Fact]
+    public void WatchAdAddsCoinsCloseShrinksTheShopAndInGameplayWithNoCoinsOpensOutOfCoins()
+    {
+        var s = First.Value;
+        Assert.Contains("log: Ad shown: default\n== MainMenu ==\n  Coins: 1000\n", s[9]);
+        Assert.DoesNotContain("Buy", s[10]);
+        Assert.DoesNotContain("Buy", s[17]);
+        var next = Next.Value;
+        Assert.DoesNotContain("OutOfCoins", next[5]);
+        Assert.Contains("log: OutOfCoins\n", next[6]);
+        Assert.Contains("OutOfCoinsMessage: Not enough coins\n  tap: Answer1", next[6]);
+    }
+
+    [Fact]
+    public void MusicFollowsItsButtonsIsKeptRepeatsOutsideGameplayAndGatesTheAnswerSounds()
+    {
+        var s = First.Value;
+        Assert.DoesNotContain("audio: play", string.Concat(s.Take(24)));
+        Assert.Contains("log: Vibrate\n", s[20]);
+        Assert.Contains("log: audio: play theme\n", s[24]);
+        Assert.Contains("log: audio: pause theme\n", s[25]);
+        Assert.DoesNotContain("audio", s[26]);
+        Assert.Contains("log: audio: unpause theme\nlog: 0\nlog: audio: play theme\n", s[27]);
+        Assert.Contains("log: audio: pause theme\n", s[28]);
+        Assert.Contains("log: audio: play theme\n", s[29]);
+        var next = Next.Value;
+        Assert.Contains("log: audio: play theme\n== MainMenu", next[0]);
+        Assert.Contains("log: audio: play theme\n", next[1]);
+        Assert.Contains("log: audio: stop theme\n", next[4]);
+        Assert.Contains("log: audio: play once correct\n", next[7]);
+        Assert.DoesNotContain("audio", next[8]);
+        Assert.Contains("log: audio: play theme\n", next[9]);
+    }
+
+    [Fact]
+    public void HelpPanelOpensAndCloses()
+    {
+        var s = First.Value;
+        Assert.Contains("HelpText: Answer the questions", s[11]);
+        Assert.Contains("tap: CloseHelp | Play", s[11]);
+        Assert.DoesNotContain("HelpText", s[12]);
+        Assert.Contains("tap: Play | Multiplayer | Options | Shop | Help | FreeCoins", s[12]);
+    }
+}
+
+/// <summary>The main menu loaded in this process, where a test can pay the store itself; run alone, after the other in-process tests.</summary>
+[CollectionDefinition("Store in-process", DisableParallelization = true)]
+public class StoreInProcess
+{
+}
+
+[Collection("Store in-process")]
+public class PaidStoreTests
+{
+    static readonly Lazy<bool> Menu = new Lazy<bool>(() =>
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", HostRun.NewPrefs());
+        foreach (var (key, value) in new[] { ("Language", 1), ("FirstTime", 1), ("Coins", 0), ("noads", 0), ("MusicOn", 0) }) PlayerPrefs.SetInt(key, value);
+        // Other in-process tests may have made a GameManager already.
+        typeof(GameManager).GetField("isCreated", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        Assembly.Load("host").GetType("Scenes").GetMethod("Register").Invoke(null, null);
+        Engine.LoadScene("Splash");
+        PlayerPrefs.SetInt("Firsto", 1);
+        for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "MainMenu"; i++) Engine.Frame();
+        for (int i = 0; i < 30; i++) Engine.Frame();
+        return true;
+    });
+
+    [Fact]
+    public void EachPaidCoinPackAddsItsCoinsAndNoAdsStopsTheInterstitials()
+    {
+        _ = Menu.Value;
+        var purchaser = GameObject.FindGameObjectWithTag("Manager").GetComponent<Purchaser>();
+        var ads = GameObject.FindGameObjectWithTag("Music").GetComponent<GoogleMobileAdsDemoScript>();
+        var label = GameObject.FindGameObjectWithTag("coin").GetComponent<Text>();
+        int shown = InterstitialAd.ShownCount;
+        ads.ShowAds();
+        Assert.Equal(shown + 1, InterstitialAd.ShownCount);
+        int total = 0;
+        foreach (var (id, coins) in new[] { (Purchaser.ProductConsumableID_500, 500), (Purchaser.ProductConsumableID_1000, 1000), (Purchaser.ProductConsumableID_2000, 2000),
+            (Purchaser.ProductConsumableID_4000, 4000), (Purchaser.ProductConsumableID_10000, 10000), (Purchaser.ProductConsumableID_NoAds, 0) })
+        {
+            Assert.Equal(PurchaseProcessingResult.Complete, purchaser.ProcessPurchase(new PurchaseEventArgs(Purchaser.m_StoreController.products.WithID(id))));
+            total += coins;
+            Assert.Equal(total, GameManager.Instance.Coins);
+            Assert.Equal(total.ToString(), label.text);
+        }
+        Assert.Equal(1, PlayerPrefs.GetInt("noads"));
+        ads.ShowAds();
+        Assert.Equal(shown + 1, InterstitialAd.ShownCount);
+    }
+
+    [Fact]
+    public void TheOneMusicButtonFlipsTheMusicAndItsSprite()
+    {
+        _ = Menu.Value;
+        var options = UnityEngine.Object.FindObjectOfType<MainMenuOptions>();
+        var music = GameObject.FindGameObjectWithTag("Music").GetComponent<AudioSource>();
+        Assert.Equal("music_off", options.musicOn.image.sprite.name);
+        foreach (var (playing, sprite) in new[] { (true, "music_on"), (false, "music_off") })
+        {
+            Assert.True(Engine.Tap("Music"));
+            Engine.Frame();
+            Assert.Equal(playing, music.isPlaying);
+            Assert.Equal(playing ? 1 : 0, PlayerPrefs.GetInt("MusicOn"));
+            Assert.Equal(sprite, options.musicOn.image.sprite.name);
+        }
+    }
+}
