@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Facebook.Unity;
 using GameSparks.Api.Messages;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
@@ -75,9 +76,27 @@ public class GSManager : MonoBehaviour
             SignIn();
     }
 
+    /// <summary>Signs in with Facebook when it can, keeping its id and name, else by device.</summary>
     private void SignIn()
     {
-        new DeviceAuthenticationRequest().Send(OnAuthenticated);
+        FB.Init(() => FB.LogInWithReadPermissions(new List<string> { "public_profile", "user_friends" }, result =>
+        {
+            if (!FB.IsLoggedIn)
+            {
+                new DeviceAuthenticationRequest().Send(OnAuthenticated);
+                return;
+            }
+            FBPlayerId = result.AccessToken.UserId;
+            FB.API("/me", HttpMethod.GET, me =>
+            {
+                if (string.IsNullOrEmpty(me.Error))
+                {
+                    FBUserName = me.ResultDictionary["name"] as string;
+                    PlayerPrefs.SetString("fbname", FBUserName);
+                }
+            });
+            new FacebookConnectRequest().SetAccessToken(result.AccessToken.TokenString).Send(OnAuthenticated);
+        }));
     }
 
     private void OnAuthenticated(AuthenticationResponse response)

@@ -63,6 +63,7 @@ public class MusicManager : MonoBehaviour
             index = 0;
             GetComponent<AudioSource>().clip = audios[index];
             GetComponent<AudioSource>().Play();
+            CancelInvoke("Play");
             Invoke("Play",GetComponent<AudioSource>().clip.length);
         }
       

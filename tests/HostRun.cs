@@ -13,9 +13,12 @@ static class HostRun
     }
 
     /// <summary>Plays the commands (one a line); English unless the prefs file says otherwise.</summary>
-    public static string Play(string commands, string prefsPath = null, params (string, string)[] env)
+    public static string Play(string commands, string prefsPath = null, params (string, string)[] env) { return Start("", commands, prefsPath, env); }
+
+    /// <summary>Plays the commands from the scene named (the first scene when empty), as `dotnet run --project host -- SCENE`.</summary>
+    public static string Start(string scene, string commands, string prefsPath = null, params (string, string)[] env)
     {
-        var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "host.dll") + "\"" )
+        var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "host.dll") + "\" " + scene)
         {
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
             WorkingDirectory = AppContext.BaseDirectory,

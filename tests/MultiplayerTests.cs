@@ -35,7 +35,7 @@ public class MultiplayerTests
     [Fact]
     public void FriendsAreListedAndAnOnlineFriendIsChallengedOrTheChallengeWithdrawn()
     {
-        var output = HostRun.Play(Lobby + "tap Friends\ntap Challenge #2\ntap Cancel\ntap Ok\ntap Challenge\nwait 3");
+        var output = System.Text.RegularExpressions.Regex.Replace(HostRun.Play(Lobby + "tap Friends\ntap Challenge #2\ntap Cancel\ntap Ok\ntap Challenge\nwait 3"), "  \\w+Picture: .*\n", "");
         Assert.Contains("FriendName: Karim\n  FriendName: Salma\n  FriendName: Youssef\n  tap: FindMatch | Euro2016 [x] | Friends | Back | Challenge (x2) |", output);
         Assert.Contains("> tap Challenge #2\n== MultiplayerLobby ==\n  ChallengeMessage: Waiting for Youssef to respond\n", output);
         Assert.Contains("> tap Cancel\n== MultiplayerLobby ==\n  ChallengeMessage: Request Canceled\n", output);

@@ -20,14 +20,14 @@ public class ShopTests
         "tap Restore\ntap WatchAD\ntap Close\ntap Help\ntap CloseHelp\ntap Play\ntap Legends\ntap Yes\ntap ToShop\ntap Close\n" +
         "tap Euro2016\ntap QuestionCard\ntap Answer1\ntap Back\ntap Back\ntap Back\n" +
         "tap MusicOn\ntap MusicOff\nwait 60\ntap Music\ntap Music\ntap Music", Prefs).Split("\n> "));
-    // The next start with no coins: step 4 Gameplay, 5-6 shop from the out-of-coins panel and closed, 7 the right answer.
+    // The next start with no coins: 1 MusicOn while playing, 5 Gameplay, 6-7 shop from the out-of-coins panel and closed, 8 the right answer.
     static readonly Lazy<string[]> Next = new Lazy<string[]>(() =>
     {
         _ = First.Value;
         var prefs = JsonNode.Parse(File.ReadAllText(Prefs)).AsObject();
         prefs["Coins"] = 0;
         File.WriteAllText(Prefs, prefs.ToJsonString());
-        return HostRun.Play("wait 60\ntap Play\ntap Euro2016\ntap QuestionCard\ntap ToShop\ntap Close\ntap Answer2\nwait 60\ntap Back", Prefs).Split("\n> ");
+        return HostRun.Play("tap MusicOn\nwait 60\ntap Play\ntap Euro2016\ntap QuestionCard\ntap ToShop\ntap Close\ntap Answer2\nwait 60\ntap Back", Prefs).Split("\n> ");
     });
 
     [Fact]
@@ -43,8 +43,8 @@ public class ShopTests
         }
         Assert.Contains("BuyCoinsNoAdsMessage: Not enough coins", s[15]);
         Assert.Contains("| Buy No_ads |", s[16]);
-        Assert.Contains("OutOfCoinsMessage: Not enough coins", Next.Value[4]);
-        Assert.Contains("| Buy No_ads |", Next.Value[5]);
+        Assert.Contains("OutOfCoinsMessage: Not enough coins", Next.Value[5]);
+        Assert.Contains("| Buy No_ads |", Next.Value[6]);
     }
 
     [Fact]
@@ -65,9 +65,9 @@ public class ShopTests
         Assert.DoesNotContain("Buy", s[10]);
         Assert.DoesNotContain("Buy", s[17]);
         var next = Next.Value;
-        Assert.DoesNotContain("OutOfCoins", next[5]);
-        Assert.Contains("log: OutOfCoins\n", next[6]);
-        Assert.Contains("OutOfCoinsMessage: Not enough coins\n  tap: Answer1", next[6]);
+        Assert.DoesNotContain("OutOfCoins", next[6]);
+        Assert.Contains("log: OutOfCoins\n", next[7]);
+        Assert.Contains("OutOfCoinsMessage: Not enough coins\n  tap: Answer1", next[7]);
     }
 
     [Fact]
@@ -85,10 +85,11 @@ public class ShopTests
         var next = Next.Value;
         Assert.Contains("log: audio: play theme\n== MainMenu", next[0]);
         Assert.Contains("log: audio: play theme\n", next[1]);
-        Assert.Contains("log: audio: stop theme\n", next[4]);
-        Assert.Contains("log: audio: play once correct\n", next[7]);
-        Assert.DoesNotContain("audio", next[8]);
-        Assert.Contains("log: audio: play theme\n", next[9]);
+        Assert.Equal(2, next[2].Split("audio: play theme").Length); // once a length, though MusicOn restarted it
+        Assert.Contains("log: audio: stop theme\n", next[5]);
+        Assert.Contains("log: audio: play once correct\n", next[8]);
+        Assert.DoesNotContain("audio", next[9]);
+        Assert.Contains("log: audio: play theme\n", next[10]);
     }
 
     [Fact]
@@ -102,12 +103,13 @@ public class ShopTests
     }
 }
 
-/// <summary>The main menu loaded in this process, where a test can pay the store itself; run alone, after the other in-process tests.</summary>
+// Runs alone, after the other in-process tests.
 [CollectionDefinition("Store in-process", DisableParallelization = true)]
 public class StoreInProcess
 {
 }
 
+/// <summary>The main menu loaded in this process, where a test can pay the store itself.</summary>
 [Collection("Store in-process")]
 public class PaidStoreTests
 {
@@ -119,7 +121,7 @@ public class PaidStoreTests
         typeof(GameManager).GetField("isCreated", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         Assembly.Load("host").GetType("Scenes").GetMethod("Register").Invoke(null, null);
         Engine.LoadScene("Splash");
-        PlayerPrefs.SetInt("Firsto", 1);
+        PlayerPrefs.SetInt("Firsto", 1); // after the load: a GameManager it destroys resets it, and 0 would ask google.com
         for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "MainMenu"; i++) Engine.Frame();
         for (int i = 0; i < 30; i++) Engine.Frame();
         return true;

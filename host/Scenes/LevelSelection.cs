@@ -25,7 +25,7 @@ static partial class Scenes
             Label(category + "Name", card.transform, english, arabic);
             var progress = Obj(category + "Bar", card.transform, card.isOpened).AddComponent<Slider>();
             Set(card, "_progressBar", progress);
-            Set(card, "_progressBarTxt", Label(category + "Progress", progress.transform, "0%", "0%"));
+            Set(card, "_progressBarTxt", Label(category + "Progress", progress.transform, "0%"));
             Set(card, "_solved", Label(category + "Solved", card.transform, "Solved", "تم الحل", false).gameObject);
             Set(card, "_lock", Label(category + "Locked", card.transform, "Locked", "مقفل", !card.isOpened).gameObject);
         }

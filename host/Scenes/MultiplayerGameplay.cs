@@ -72,12 +72,13 @@ static partial class Scenes
         Set(ui, "solveCost", 1000);
     }
 
-    /// <summary>One side's picture (in a hidden frame), name and five score icons.</summary>
+    /// <summary>One side's picture with its name under it (in a hidden frame), its name beside and five score icons.</summary>
     static void PlayerInfo(MultiplayerGameplayUIManager ui, Transform canvas, string field, string name)
     {
         var frame = Obj(name + "PictureFrame", canvas, false);
         Set(ui, field + "ProfilePictures", new List<Image> { Img(name + "Picture", frame.transform) });
-        Set(ui, field + "NameTxt", new List<UIArabic> { Label(name + "Name", canvas).GetComponent<UIArabic>() });
+        var under = Label(name + "Name", frame.transform).GetComponent<UIArabic>();
+        Set(ui, field + "NameTxt", new List<UIArabic> { Label(name + "Name", canvas).GetComponent<UIArabic>(), under });
         var icons = new List<Image>();
         for (int i = 1; i <= 5; i++)
             icons.Add(Img(name + "Icon" + i, canvas));

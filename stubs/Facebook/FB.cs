@@ -1,8 +1,12 @@
-// Stands in for the Facebook SDK (Facebook.Unity) beside the parts in src/Facebook: signed in when FB_USER_ID and FB_USER_NAME are set.
+// Stands in for the Facebook SDK (Facebook.Unity) beside the parts in src/Facebook, and for its picture host: signed in when FB_USER_ID and FB_USER_NAME are set.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text.Encodings.Web;
 using System.Text.Json;
+using GameSparks.Core;
+using UnityEngine;
 
 namespace Facebook.Unity
 {
@@ -117,7 +121,7 @@ namespace Facebook.Unity
             }
         }
 
-        static string UserId
+        internal static string UserId
         {
             get
             {
@@ -131,6 +135,26 @@ namespace Facebook.Unity
             AccessToken token = new AccessToken("token-" + UserId + "-" + ++tokens, UserId);
             AccessToken.CurrentAccessToken = token;
             return new Result(new Dictionary<string, object> { { "user_id", token.UserId }, { "access_token", token.TokenString } }) { AccessToken = token };
+        }
+    }
+
+    /// <summary>Facebook's picture host, answering WWW: a blank 210x210 PNG for the user and the backend's players, an error for other ids.</summary>
+    static class Pictures
+    {
+        const string Host = "https://graph.facebook.com/";
+        static readonly byte[] Blank = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAANIAAADSAQAAAAAX4qPvAAAAKklEQVR42u3JMQ0AAAwDoPo33SqYgCXwkt7inHPOOeecc84555xzzj27AfvkESUM7un/AAAAAElFTkSuQmCC");
+
+#pragma warning disable CA2255 // the stand-ins are one library the host loads: registering at load is meant
+        [ModuleInitializer]
+        internal static void Register()
+        {
+            WWW.Answer = url =>
+            {
+                if (!url.StartsWith(Host)) return null;
+                string id = url.Substring(Host.Length).Split('/')[0];
+                bool known = id != "" && (id == FB.UserId || Backend.Players.Any(p => p.ExternalIds.GetString("FB") == id));
+                return known ? (Blank, null) : (null, "404 Not Found");
+            };
         }
     }
 }

@@ -89,6 +89,20 @@ namespace GameSparks.Api.Requests
         }
     }
 
+    public class FacebookConnectRequest : GSRequest<AuthenticationResponse>
+    {
+        string accessToken;
+
+        public FacebookConnectRequest SetAccessToken(string value) { accessToken = value; return this; }
+
+        internal override bool Handle(AuthenticationResponse response)
+        {
+            response.UserId = Backend.Me.Id;
+            response.DisplayName = Backend.Me.DisplayName;
+            return !string.IsNullOrEmpty(accessToken);
+        }
+    }
+
     public class ListGameFriendsRequest : GSRequest<ListGameFriendsResponse>
     {
         internal override bool Handle(ListGameFriendsResponse response)

@@ -179,7 +179,7 @@ namespace UnityEngine
     /// <summary>An HTTP GET run in the background; a coroutine that yields it waits until it is done.</summary>
     public class WWW
     {
-        internal static Func<string, (byte[], string)> Answer;
+        internal static Func<string, (byte[], string)?> Answer;
         static readonly HttpClient client = new HttpClient();
         readonly Task<(byte[] bytes, string error)> task;
 
