@@ -21,7 +21,7 @@ public class MultiplayerTests
         Assert.Contains("ChallengeMessage: Waiting for Karim to respond", found);
         var match = HostRun.LastScreen(found);
         Assert.Contains("== MultiplayerGameplay ==\n  PlayerName: Player\n  ChallengerName: Karim\n", match);
-        Assert.Contains("QuestionNumber: Question 1\n  Question: UAE Q", match);
+        Assert.Matches("QuestionNumber: Question 1\n  Picture: \\[picture u\\d+_\\d\\]\n  Question: UAE Q", match);
 
         var offline = Path.Combine(Path.GetTempPath(), "players-" + Guid.NewGuid().ToString("N") + ".json");
         File.WriteAllText(offline, "[{ \"id\": \"salma\", \"name\": \"Salma\", \"facebookId\": \"100002\", \"online\": false }]");

@@ -39,7 +39,7 @@ public class SinglePlayerTests
         Has(s[1], "Coins: 500\n  Title: Select A Category\n  Euro2016Name: Euro 2016\n  Euro2016Progress: 0%\n  UAEName: UAE League\n  UAEProgress: 0%\n  SaudiName: Saudi League\n"
             + "  SaudiProgress: 0%\n  LegendsName: Legends\n  LegendsLocked: Locked\n  CopaName: Coppa America\n  CopaLocked: Locked\n");
         Assert.Equal(new[] { "open", "locked", "locked" }, Cards(s[2], 1, 2, 100));
-        Has(s[3], "== Gameplay ==\n  Coins: 500\n  Number: Question 1\n  Question: Euro 2016 Q1?\n  Answer1: A1\n  Answer2: A2\n  Answer3: A3\n  Answer4: A4\n");
+        Has(s[3], "== Gameplay ==\n  Coins: 500\n  Number: Question 1\n  Picture: [picture e1_3]\n  Question: Euro 2016 Q1?\n  Answer1: A1\n  Answer2: A2\n  Answer3: A3\n  Answer4: A4\n");
         Has(s[4], "Coins: 1000\n", "WinTitle: Correct!\n  WinCoins: 500\n");
         Has(s[5], "Question: Euro 2016 Q2?");
         Assert.Equal(new[] { "500", "0", "0" }, new[] { 6, 8, 10 }.Select(i => Regex.Match(s[i], @"Coins: (\d+)").Groups[1].Value));
@@ -80,7 +80,7 @@ public class SinglePlayerTests
         Has(s[8], "PurchaseMessage: Would you like to unlock question 5 for 1000 coins ?");
         Has(s[9], "BuyCoinsMessage");
         Has(s[10], "Coins: 1000\n");
-        Has(s[12], "== Gameplay ==\n  Coins: 0\n  Number: Question 5\n  Question: Euro 2016 Q5?");
+        Has(s[12], "== Gameplay ==\n  Coins: 0\n  Number: Question 5\n  Picture: [picture e5_4]\n  Question: Euro 2016 Q5?");
         Assert.DoesNotContain("CopaLocked", s[3]);
         Assert.DoesNotContain("FreeCoinsAd", s[5]);
 

@@ -248,7 +248,7 @@ namespace UnityEngine
         static void CopyFields(object from, object to, Type type, Dictionary<object, object> map)
         {
             for (var t = type; t != null && t != typeof(Component); t = t.BaseType)
-                foreach (var f in t.GetFields(All | BindingFlags.DeclaredOnly).Where(f => !f.IsNotSerialized && !f.IsInitOnly))
+                foreach (var f in t.GetFields(All | BindingFlags.DeclaredOnly).Where(f => !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly))
                 {
                     var v = f.GetValue(from);
                     if (v is Object o && map.TryGetValue(o, out var m)) v = m;
@@ -301,7 +301,7 @@ namespace UnityEngine
                 foreach (var c in g.components.Where(c => !c.destroyed))
                 {
                     string text = c is Text t && t.enabled ? t.text : c is TextMesh tm ? tm.text : c is GUIText gt && gt.enabled ? gt.text
-                        : c is Image im && im.enabled && im.sprite?.name?.Contains("://") == true ? "[picture " + im.sprite.name + "]" : null;
+                        : c is Image im && im.enabled && im.sprite != null && g.GetComponent<Button>() == null ? "[picture " + im.sprite.name + "]" : null;
                     if (!string.IsNullOrEmpty(text)) sb.Append("  " + g.name + ": " + text.Replace("\n", "\n    ") + "\n");
                 }
             foreach (var l in guiLabels) sb.Append("  gui: " + l.Replace("\n", "\n    ") + "\n");
