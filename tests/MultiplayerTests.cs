@@ -59,7 +59,7 @@ public class MultiplayerTests
         var missed = HostRun.Play(Lobby + "tap FindMatch\nwait 7\ntap Remove2\ntap Solve\nwait 7\nwait 2\n" + string.Concat(Enumerable.Repeat("tap Answer1\nwait 3\n", 4)) + "tap Rematch",
             HostRun.NewPrefs("{\"Language\":1,\"FirstTime\":1,\"Coins\":1500}"));
         Assert.Contains("> tap Remove2\n", missed);
-        Assert.Contains("Coins: 500\n  tap: Answer1 | Answer2 | Answer3 | Answer4 | Solve |", missed);
+        Assert.Matches("Coins: 500\n  tap: Answer\\d \\| Answer\\d \\| Solve \\|", missed);
         Assert.Contains("> wait 7\n== MultiplayerGameplay ==\n  PlayerName: Player\n  ChallengerName: Karim\n  WaitingForPlayer: Waiting for the other player...\n  ResultText: Incorrect!", missed);
         Assert.Contains("QuestionNumber: Question 5", missed);
         Assert.Matches("WinLoseTitle: (You Lost|You Won|Draw) !", missed);

@@ -46,6 +46,7 @@ namespace UnityEngine
             int index = SceneIndex(name);
             if (index < 0) { Debug.LogError("Scene '" + name + "' is not in the build"); return; }
             foreach (var g in Live().Where(g => g.transform.parent == null && !g.kept)) DestroyNow(g);
+            objects.RemoveAll(g => g.asset);
             activeScene = name;
             building = new List<Behaviour>();
             scenes[index].Value();
@@ -266,7 +267,7 @@ namespace UnityEngine
         /// <summary>Taps the n-th active, interactable button, toggle or GUI button with that name.</summary>
         public static bool Tap(string name, int n = 1)
         {
-            var targets = Live().Where(g => g.activeInHierarchy && g.name == name && Interactable(g))
+            var targets = Live().Where(g => g.activeInHierarchy && g.name == name && Shown(g) && Interactable(g))
                 .SelectMany(g => g.components).Where(c => (c is Button || c is Toggle) && ((Selectable)c).interactable && ((Behaviour)c).enabled).ToList();
             if (n <= targets.Count)
             {
@@ -288,7 +289,7 @@ namespace UnityEngine
         static bool Shown(GameObject g)
         {
             for (var t = g.transform; t != null; t = t.parent)
-                if (t.gameObject.components.OfType<CanvasGroup>().Any(cg => cg.alpha <= 0)) return false;
+                if (t.localScale.x == 0 || t.gameObject.components.OfType<CanvasGroup>().Any(cg => cg.alpha <= 0)) return false;
             return true;
         }
 
