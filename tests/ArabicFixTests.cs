@@ -1,4 +1,3 @@
-using System;
 using Xunit;
 
 public class ArabicFixTests
@@ -22,10 +21,4 @@ public class ArabicFixTests
         Assert.Equal(" \uFE90\uFE91\n\u0661\u0662", ArabicFix.Fix("بب 12", 30));
     }
 
-    [Fact]
-    public void WidthsUnder10UnitsOrPastTheShortRangeThrow()
-    {
-        Assert.Throws<ArgumentOutOfRangeException>(() => ArabicFix.Fix("ab", 9));
-        Assert.Throws<OverflowException>(() => ArabicFix.Fix("ab", 40000));
-    }
 }

@@ -180,3 +180,46 @@ public class MultiplayerTests
         Assert.Equal(new[] { "Failed " }, Run(1));
     }
 }
+
+/// <summary>The other player's moves through the backend's test calls, on the lobby and match loaded in this process.</summary>
+[Collection("Store in-process")]
+public class ChallengeToYouTests
+{
+    static string After(float seconds)
+    {
+        for (int i = 0; i < seconds * 30; i++) Engine.Frame();
+        return Engine.Screen();
+    }
+
+    [Fact]
+    public void AChallengeToYouIsDeclinedOrAcceptedAndOursDeclinedOrExpiredAndADroppedConnectionShows()
+    {
+        _ = PaidStoreTests.Menu.Value;
+        Engine.LoadScene("MultiplayerLobby");
+        Backend.Challenge("karim");
+        Assert.Contains("ChallengeMessage: Karim challenges you\n  tap: Accept | Decline", After(1));
+        Assert.True(Engine.Tap("Decline"));
+        Assert.DoesNotContain("ChallengeMessage", After(1));
+        foreach (var (message, shown) in new[] { ("in a game", "Player in game"), (null, "Request declined") })
+        {
+            GSManager.Instance.ChallengeUser("youssef", "Youssef", false, null);
+            After(1);
+            Backend.Decline(message);
+            Assert.Contains("ChallengeMessage: " + shown + "\n  tap: Ok", After(1));
+            Assert.True(Engine.Tap("Ok"));
+        }
+        GSManager.Instance.ChallengeUser("salma", "Salma", false, null);
+        Assert.Contains("ChallengeMessage: Request expired\n  tap: Ok", After(11));
+        Assert.True(Engine.Tap("Ok"));
+        Backend.Challenge("youssef", "UAE");
+        After(1);
+        Assert.True(Engine.Tap("Accept"));
+        var match = After(2);
+        Assert.StartsWith("== MultiplayerGameplay ==", match);
+        Assert.Contains("ChallengerName: Youssef\n  WaitingForPlayer: Waiting for the other player...", match);
+        Backend.TakeTurn(true);
+        Assert.Contains("QuestionNumber: Question 1\n", After(1));
+        Backend.Disconnect();
+        Assert.Contains("DisconnectedText: Connection lost\n", After(1));
+    }
+}

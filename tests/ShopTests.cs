@@ -113,7 +113,7 @@ public class StoreInProcess
 [Collection("Store in-process")]
 public class PaidStoreTests
 {
-    static readonly Lazy<bool> Menu = new Lazy<bool>(() =>
+    internal static readonly Lazy<bool> Menu = new Lazy<bool>(() =>
     {
         Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", HostRun.NewPrefs());
         foreach (var (key, value) in new[] { ("Language", 1), ("FirstTime", 1), ("Coins", 0), ("noads", 0), ("MusicOn", 0) }) PlayerPrefs.SetInt(key, value);
