@@ -173,11 +173,6 @@ public class MultiplayerTests
         gs.FindMatch(callback);
         Assert.Equal(new[] { "callback True", "match found", "Sent ", "Accepted ", "Started " }, Run(8));
         Assert.Equal("Karim", gs.ChallengerName);
-
-        Backend.Disconnect();
-        Assert.Equal(new[] { "connected False" }, Run(0));
-        gs.ChallengeUser("karim", "Karim", false, null);
-        Assert.Equal(new[] { "Failed " }, Run(1));
     }
 }
 
@@ -195,6 +190,8 @@ public class ChallengeToYouTests
     public void AChallengeToYouIsDeclinedOrAcceptedAndOursDeclinedOrExpiredAndADroppedConnectionShows()
     {
         _ = PaidStoreTests.Menu.Value;
+        // The backend comes (back) for this process's scene GSManager: another test's may have had its first coming.
+        typeof(Backend).GetMethod("Connect", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { true });
         Engine.LoadScene("MultiplayerLobby");
         Backend.Challenge("karim");
         Assert.Contains("ChallengeMessage: Karim challenges you\n  tap: Accept | Decline", After(1));
@@ -221,5 +218,8 @@ public class ChallengeToYouTests
         Assert.Contains("QuestionNumber: Question 1\n", After(1));
         Backend.Disconnect();
         Assert.Contains("DisconnectedText: Connection lost\n", After(1));
+        Engine.LoadScene("MultiplayerLobby");
+        GSManager.Instance.ChallengeUser("karim", "Karim", false, null);
+        Assert.Contains("ChallengeMessage: Request failed\n  tap: Ok", After(1));
     }
 }
