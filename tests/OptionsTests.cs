@@ -99,7 +99,7 @@ public class OptionsTests
                 using (var client = await listener.AcceptTcpClientAsync())
                 {
                     var stream = client.GetStream();
-                    await stream.ReadAsync(new byte[4096]);
+                    await stream.ReadAtLeastAsync(new byte[4096], 1, false);
                     var body = "<!doctype html><html itemscope itemtype=\"http://schema.org/WebPage\"><body></body></html>";
                     await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nConnection: close\r\nContent-Length: " + body.Length + "\r\n\r\n" + body));
                 }

@@ -160,7 +160,9 @@ namespace UnityEngine
             }
             foreach (var c in coroutines.ToList()) if (!c.done && Ready(c)) Step(c);
             coroutines.RemoveAll(c => c.done);
-            OnFrame?.Invoke();
+            if (OnFrame != null)
+                foreach (Action a in OnFrame.GetInvocationList())
+                    try { a(); } catch (Exception e) { Debug.LogException(e); }
             drawnButtons = new List<string>();
             drawnLabels = new List<string>();
             foreach (var b in Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.started && b.enabled).ToList()) Send(b, "OnGUI");
@@ -271,8 +273,12 @@ namespace UnityEngine
                 .SelectMany(g => g.components).Where(c => (c is Button || c is Toggle) && ((Selectable)c).interactable && ((Behaviour)c).enabled).ToList();
             if (n <= targets.Count)
             {
-                if (targets[n - 1] is Button b) b.onClick.Invoke();
-                else ((Toggle)targets[n - 1]).isOn = !((Toggle)targets[n - 1]).isOn;
+                try
+                {
+                    if (targets[n - 1] is Button b) b.onClick.Invoke();
+                    else ((Toggle)targets[n - 1]).isOn = !((Toggle)targets[n - 1]).isOn;
+                }
+                catch (Exception e) { Debug.LogException(e); }
                 return true;
             }
             if (n == 1 && guiButtons.Contains(name)) { guiTap = name; return true; }
