@@ -30,8 +30,8 @@ public class FacebookTests
     {
         var o = HostRun.Play("tap Logs\ntap Logs\ntap Multiplayer\ntap Friends\ntap Challenge\nwait 3");
         Assert.DoesNotContain("Welcome", o);
-        Assert.Contains("> tap Logs\n== MainMenu ==\n  Coins: 500\n  gui: OnInitialized: PASS\n    Available items:", o);
-        Assert.Contains("> tap Logs\n== MainMenu ==\n  Coins: 500\n  tap: ", o);
+        Assert.Contains("> tap Logs\n== MainMenu ==\n  Coins: 500\n  MusicOn: [picture music_off]\n  gui: OnInitialized: PASS\n    Available items:", o);
+        Assert.Contains("> tap Logs\n== MainMenu ==\n  Coins: 500\n  MusicOn: [picture music_off]\n  tap: ", o);
         Assert.StartsWith("== MultiplayerGameplay ==\n  PlayerName: Player\n  Challenger" + Pic + "100001" + Size + "  ChallengerName: Karim\n", HostRun.LastScreen(o));
     }
 

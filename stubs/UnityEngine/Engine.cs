@@ -308,7 +308,7 @@ namespace UnityEngine
                 foreach (var c in g.components.Where(c => !c.destroyed))
                 {
                     string text = c is Text t && t.enabled ? t.text : c is TextMesh tm ? tm.text : c is GUIText gt && gt.enabled ? gt.text
-                        : c is Image im && im.enabled && im.sprite != null && g.GetComponent<Button>() == null ? "[picture " + im.sprite.name + "]" : null;
+                        : c is Image im && im.enabled && im.sprite != null ? "[picture " + im.sprite.name + "]" : null;
                     if (!string.IsNullOrEmpty(text)) sb.Append("  " + g.name + ": " + text.Replace("\n", "\n    ") + "\n");
                 }
             foreach (var l in guiLabels) sb.Append("  gui: " + l.Replace("\n", "\n    ") + "\n");
