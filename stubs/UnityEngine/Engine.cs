@@ -149,7 +149,6 @@ namespace UnityEngine
         {
             Time.deltaTime = 1f / 30f;
             Time.time += Time.deltaTime;
-            Time.frameCount++;
             var live = Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Behaviour>().ToList();
             foreach (var b in live.Where(b => !b.started && b.awoken && b.enabled && !b.destroyed)) { b.started = true; Send(b, "Start"); }
             foreach (var b in live.Where(b => b.started && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy)) Send(b, "Update");

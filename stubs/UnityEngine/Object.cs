@@ -26,7 +26,6 @@ namespace UnityEngine
         public override string ToString() { return name; }
 
         public static void Destroy(Object obj) { Engine.Destroy(obj); }
-        public static void Destroy(Object obj, float t) { Engine.Destroy(obj); }
         public static void DontDestroyOnLoad(Object obj)
         {
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -80,17 +79,10 @@ namespace UnityEngine
             return c;
         }
         public T GetComponent<T>() { return components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault(); }
-        public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
-        public T GetComponentInChildren<T>() { return Engine.Tree(this).SelectMany(g => g.components).OfType<T>().FirstOrDefault(); }
-        public bool CompareTag(string t) { return tag == t; }
 
         public static GameObject FindGameObjectWithTag(string tag)
         {
             return Engine.Live().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        }
-        public static GameObject Find(string name)
-        {
-            return Engine.Live().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
     }
 
@@ -101,9 +93,6 @@ namespace UnityEngine
         public override string name { get { return gameObject != null ? gameObject.name : base.name; } set { if (gameObject != null) gameObject.name = value; else base.name = value; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-        public bool CompareTag(string t) { return gameObject.tag == t; }
     }
 
     public class Behaviour : Component
@@ -120,7 +109,6 @@ namespace UnityEngine
             }
         }
         [NonSerialized] internal bool awoken, started;
-        public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
     }
 
     public class Coroutine
@@ -137,14 +125,13 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public class AsyncOperation : YieldInstruction { public bool isDone { get { return true; } } public bool allowSceneActivation = true; }
+    public class AsyncOperation : YieldInstruction { }
 
     public class MonoBehaviour : Behaviour
     {
         public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Pending { owner = this, method = methodName, at = Time.time + time }); }
         public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == (object)this); }
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName); }
-        public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.owner == (object)this && i.method == methodName); }
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             var c = new Coroutine { owner = this };
@@ -154,8 +141,6 @@ namespace UnityEngine
             return c;
         }
         public void StopCoroutine(Coroutine c) { if (c != null) { c.done = true; Engine.coroutines.Remove(c); } }
-        public void StopAllCoroutines() { foreach (var c in Engine.coroutines.Where(c => c.owner == (object)this).ToList()) StopCoroutine(c); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object

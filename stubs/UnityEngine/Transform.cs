@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         [NonSerialized] private Transform _parent;
         [NonSerialized] internal List<Transform> children = new List<Transform>();
-        public Vector3 position, localPosition, localScale = Vector3.one, eulerAngles;
+        public Vector3 position, localScale = Vector3.one, eulerAngles;
 
         public Transform parent { get { return _parent; } set { SetParent(value); } }
         public Transform root { get { return _parent == null ? this : _parent.root; } }
@@ -26,12 +26,12 @@ namespace UnityEngine
             if (!was && gameObject.activeInHierarchy) Engine.Activate(gameObject);
         }
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
-        internal virtual void CopyFrom(Transform t) { position = t.position; localPosition = t.localPosition; localScale = t.localScale; eulerAngles = t.eulerAngles; }
+        internal virtual void CopyFrom(Transform t) { position = t.position; localScale = t.localScale; eulerAngles = t.eulerAngles; }
     }
 
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta, anchoredPosition;
+        public Vector2 sizeDelta;
         public Rect rect { get { return new Rect(0, 0, sizeDelta.x, sizeDelta.y); } }
         internal override void CopyFrom(Transform t)
         {
@@ -53,7 +53,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) : this(x, y, 0) { }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
@@ -64,7 +63,6 @@ namespace UnityEngine
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
         public override bool Equals(object o) { return o is Vector3 v && v == this; }
         public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode(); }
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * t; }
         public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
     }
 
@@ -98,7 +96,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime, time;
-        public static int frameCount;
     }
 
     public static class Random
@@ -107,15 +104,13 @@ namespace UnityEngine
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
         public static int RandomRange(int min, int max) { return Range(min, max); }
-        public static float value { get { return (float)rng.NextDouble(); } }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Log, Exception }
 
     public static class Debug
     {
         public static void Log(object message) { Write(message, LogType.Log); }
-        public static void LogWarning(object message) { Write(message, LogType.Warning); }
         public static void LogError(object message) { Write(message, LogType.Error); }
         public static void LogException(Exception e) { Write(e, LogType.Exception); }
         static void Write(object message, LogType type)

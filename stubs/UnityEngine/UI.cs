@@ -14,7 +14,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
         internal override UnityEventBase Copy()
@@ -29,7 +28,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction<T>> listeners = new List<UnityAction<T>>();
         public void AddListener(UnityAction<T> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T> call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T arg) { foreach (var l in listeners.ToArray()) l(arg); }
         internal override UnityEventBase Copy()
@@ -66,7 +64,6 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
     }
 
     public class Selectable : MonoBehaviour
@@ -95,12 +92,12 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float value, minValue, maxValue = 1;
+        public float value, maxValue = 1;
     }
 
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1;
-        public bool interactable = true, blocksRaycasts = true;
+        public bool interactable = true;
     }
 }
