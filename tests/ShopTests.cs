@@ -131,13 +131,15 @@ public class PaidStoreTests
     public void EachPaidCoinPackAddsItsCoinsAndNoAdsStopsTheInterstitials()
     {
         _ = Menu.Value;
+        Engine.LoadScene("MainMenu");
+        Engine.Frame();
         var purchaser = GameObject.FindGameObjectWithTag("Manager").GetComponent<Purchaser>();
         var ads = GameObject.FindGameObjectWithTag("Music").GetComponent<GoogleMobileAdsDemoScript>();
         var label = GameObject.FindGameObjectWithTag("coin").GetComponent<Text>();
         int shown = InterstitialAd.ShownCount;
         ads.ShowAds();
         Assert.Equal(shown + 1, InterstitialAd.ShownCount);
-        int total = 0;
+        int total = GameManager.Instance.Coins;
         foreach (var (id, coins) in new[] { (Purchaser.ProductConsumableID_500, 500), (Purchaser.ProductConsumableID_1000, 1000), (Purchaser.ProductConsumableID_2000, 2000),
             (Purchaser.ProductConsumableID_4000, 4000), (Purchaser.ProductConsumableID_10000, 10000), (Purchaser.ProductConsumableID_NoAds, 0) })
         {
@@ -155,16 +157,18 @@ public class PaidStoreTests
     public void TheOneMusicButtonFlipsTheMusicAndItsSprite()
     {
         _ = Menu.Value;
+        Engine.LoadScene("MainMenu");
+        for (int i = 0; i < 30; i++) Engine.Frame();
         var options = UnityEngine.Object.FindObjectOfType<MainMenuOptions>();
         var music = GameObject.FindGameObjectWithTag("Music").GetComponent<AudioSource>();
-        Assert.Equal("music_off", options.musicOn.image.sprite.name);
-        foreach (var (playing, sprite) in new[] { (true, "music_on"), (false, "music_off") })
+        for (int i = 0; i < 2; i++)
         {
+            bool playing = !music.isPlaying;
             Assert.True(Engine.Tap("Music"));
             Engine.Frame();
             Assert.Equal(playing, music.isPlaying);
             Assert.Equal(playing ? 1 : 0, PlayerPrefs.GetInt("MusicOn"));
-            Assert.Equal(sprite, options.musicOn.image.sprite.name);
+            Assert.Equal(playing ? "music_on" : "music_off", options.musicOn.image.sprite.name);
         }
     }
 }

@@ -1,3 +1,4 @@
+using UnityEngine.Advertisements;
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -103,5 +104,41 @@ public class SinglePlayerTests
         Has(s[2], "ResetMessage");
         Has(s[3], "Euro2016Progress: 0%\n  UAEName");
         Assert.Equal(new[] { "open", "locked" }, Cards(s[4], 1, 2));
+    }
+}
+
+[Collection("Store in-process")]
+public class RewardedAdTests
+{
+    static string After(string tap)
+    {
+        Assert.True(UnityEngine.Engine.Tap(tap), tap);
+        for (int i = 0; i < 30; i++) UnityEngine.Engine.Frame();
+        return UnityEngine.Engine.Screen();
+    }
+
+    [Fact]
+    public void ARewardedAdSkippedFailedOrNotReadyGivesNoHint()
+    {
+        _ = PaidStoreTests.Menu.Value;
+        UnityEngine.Engine.LoadScene("MainMenu");
+        After("Play");
+        After("Euro2016");
+        var question = After("QuestionCard");
+        try
+        {
+            foreach (var (result, notReady) in new[] { (ShowResult.Skipped, false), (ShowResult.Failed, false), (ShowResult.Finished, true) })
+            {
+                (Advertisement.TestResult, Advertisement.TestNotReady) = (result, notReady);
+                After("Show5050");
+                Assert.Equal(question, After("Remove2Ad"));
+                After("ShowSolve");
+                Assert.Equal(question, After("SolveAd"));
+            }
+        }
+        finally
+        {
+            (Advertisement.TestResult, Advertisement.TestNotReady) = (ShowResult.Finished, false);
+        }
     }
 }
