@@ -1,6 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
 
 /// <summary>Starts the built host in its own process with typed commands and its own PlayerPrefs file, and returns what it printed.</summary>
 static class HostRun
@@ -40,4 +44,23 @@ static class HostRun
     {
         return output.Substring(output.LastIndexOf("== "));
     }
+}
+
+/// <summary>The game started in this process up to the main menu, for tests whose own calls act for the other side. Runs alone, after the other in-process tests.</summary>
+[CollectionDefinition("In-process scenes", DisableParallelization = true)]
+public class InProcessScenes
+{
+    internal static readonly Lazy<bool> MainMenu = new Lazy<bool>(() =>
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", HostRun.NewPrefs());
+        foreach (var (key, value) in new[] { ("Language", 1), ("FirstTime", 1), ("Coins", 0), ("noads", 0), ("MusicOn", 0) }) PlayerPrefs.SetInt(key, value);
+        // Other in-process tests may have made a GameManager already.
+        typeof(GameManager).GetField("isCreated", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        Assembly.Load("host").GetType("Scenes").GetMethod("Register").Invoke(null, null);
+        Engine.LoadScene("Splash");
+        PlayerPrefs.SetInt("Firsto", 1); // after the load: a GameManager it destroys resets it, and 0 would ask google.com
+        for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "MainMenu"; i++) Engine.Frame();
+        for (int i = 0; i < 30; i++) Engine.Frame();
+        return true;
+    });
 }

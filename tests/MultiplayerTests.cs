@@ -177,7 +177,7 @@ public class MultiplayerTests
 }
 
 /// <summary>The other player's moves through the backend's test calls, on the lobby and match loaded in this process.</summary>
-[Collection("Store in-process")]
+[Collection("In-process scenes")]
 public class ChallengeToYouTests
 {
     static string After(float seconds)
@@ -189,7 +189,7 @@ public class ChallengeToYouTests
     [Fact]
     public void AChallengeToYouIsDeclinedOrAcceptedAndOursDeclinedOrExpiredAndADroppedConnectionShows()
     {
-        _ = PaidStoreTests.Menu.Value;
+        _ = InProcessScenes.MainMenu.Value;
         // The backend comes (back) for this process's scene GSManager: another test's may have had its first coming.
         typeof(Backend).GetMethod("Connect", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { true });
         Engine.LoadScene("MultiplayerLobby");

@@ -103,34 +103,13 @@ public class ShopTests
     }
 }
 
-// Runs alone, after the other in-process tests.
-[CollectionDefinition("Store in-process", DisableParallelization = true)]
-public class StoreInProcess
-{
-}
-
-/// <summary>The main menu loaded in this process, where a test can pay the store itself.</summary>
-[Collection("Store in-process")]
+[Collection("In-process scenes")]
 public class PaidStoreTests
 {
-    internal static readonly Lazy<bool> Menu = new Lazy<bool>(() =>
-    {
-        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", HostRun.NewPrefs());
-        foreach (var (key, value) in new[] { ("Language", 1), ("FirstTime", 1), ("Coins", 0), ("noads", 0), ("MusicOn", 0) }) PlayerPrefs.SetInt(key, value);
-        // Other in-process tests may have made a GameManager already.
-        typeof(GameManager).GetField("isCreated", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        Assembly.Load("host").GetType("Scenes").GetMethod("Register").Invoke(null, null);
-        Engine.LoadScene("Splash");
-        PlayerPrefs.SetInt("Firsto", 1); // after the load: a GameManager it destroys resets it, and 0 would ask google.com
-        for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "MainMenu"; i++) Engine.Frame();
-        for (int i = 0; i < 30; i++) Engine.Frame();
-        return true;
-    });
-
     [Fact]
     public void EachPaidCoinPackAddsItsCoinsAndNoAdsStopsTheInterstitials()
     {
-        _ = Menu.Value;
+        _ = InProcessScenes.MainMenu.Value;
         Engine.LoadScene("MainMenu");
         Engine.Frame();
         var purchaser = GameObject.FindGameObjectWithTag("Manager").GetComponent<Purchaser>();
@@ -156,7 +135,7 @@ public class PaidStoreTests
     [Fact]
     public void TheOneMusicButtonFlipsTheMusicAndItsSprite()
     {
-        _ = Menu.Value;
+        _ = InProcessScenes.MainMenu.Value;
         Engine.LoadScene("MainMenu");
         for (int i = 0; i < 30; i++) Engine.Frame();
         var options = UnityEngine.Object.FindObjectOfType<MainMenuOptions>();

@@ -107,7 +107,7 @@ public class SinglePlayerTests
     }
 }
 
-[Collection("Store in-process")]
+[Collection("In-process scenes")]
 public class RewardedAdTests
 {
     static string After(string tap)
@@ -120,7 +120,7 @@ public class RewardedAdTests
     [Fact]
     public void ARewardedAdSkippedFailedOrNotReadyGivesNoHint()
     {
-        _ = PaidStoreTests.Menu.Value;
+        _ = InProcessScenes.MainMenu.Value;
         UnityEngine.Engine.LoadScene("MainMenu");
         After("Play");
         After("Euro2016");
