@@ -214,6 +214,8 @@ public class ChallengeToYouTests
         var match = After(2);
         Assert.StartsWith("== MultiplayerGameplay ==", match);
         Assert.Contains("ChallengerName: Youssef\n  WaitingForPlayer: Waiting for the other player...", match);
+        Assert.DoesNotContain("BackToLobby", match);
+        Assert.Contains("tap: BackToLobby", After(10));
         Backend.TakeTurn(true);
         Assert.Contains("QuestionNumber: Question 1\n", After(1));
         Backend.Disconnect();
