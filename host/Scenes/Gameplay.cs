@@ -15,20 +15,10 @@ static partial class Scenes
         Set(ui, "_questionNumberTxt", Label("Number", canvas));
         Set(ui, "_preview", Img("Picture", canvas));
         Set(ui, "_questionTxt", Label("Question", canvas));
-        var answers = new List<Text>();
-        var canvases = new List<CanvasGroup>();
-        for (int i = 1; i <= 4; i++)
-        {
-            int answer = i;
-            var button = Btn("Answer" + i, canvas, () => ui.AnswerQuestion(answer));
-            button.transform.position = new Vector3(0, -100 * i, 0);
-            canvases.Add(button.gameObject.AddComponent<CanvasGroup>());
-            answers.Add(Label("Answer" + i, button.transform));
-        }
+        Set(ui, "_answersCanvases", AnswerButtons(canvas, ui.AnswerQuestion, out var answers));
         Set(ui, "_answers", answers);
-        Set(ui, "_answersCanvases", canvases);
         Set(ui, "_sfxAudioSource", go.AddComponent<AudioSource>());
-        Set(ui, "_sfx", new List<AudioClip> { AudioClip.Create("correct", 44100, 1, 44100, false), AudioClip.Create("wrong", 44100, 1, 44100, false) });
+        Set(ui, "_sfx", AnswerSounds());
 
         ui.button_5050 = Btn("Show5050", canvas, ui.Show5050Panel).gameObject;
         ui.button_solve = Btn("ShowSolve", canvas, ui.ShowSolvePanel).gameObject;
@@ -68,5 +58,27 @@ static partial class Scenes
         ui._categoryName = Label("CategoryName", ui._categoryCompletedPanel.transform, "Category", "تصنيف").GetComponent<UIArabic>();
         Btn("Categories", ui._categoryCompletedPanel.transform, ui.ToLevelsSelection);
         Btn("Back", canvas, ui.ToLevelsSelection);
+    }
+
+    /// <summary>Answer1..Answer4 one under another, each a button with a CanvasGroup and a text child of its name, tapping onAnswer(its number).</summary>
+    static List<CanvasGroup> AnswerButtons(Transform canvas, System.Action<int> onAnswer, out List<Text> texts)
+    {
+        var canvases = new List<CanvasGroup>();
+        texts = new List<Text>();
+        for (int i = 1; i <= 4; i++)
+        {
+            int answer = i;
+            var button = Btn("Answer" + i, canvas, () => onAnswer(answer));
+            button.transform.position = new Vector3(0, -100 * i, 0);
+            canvases.Add(button.gameObject.AddComponent<CanvasGroup>());
+            texts.Add(Label("Answer" + i, button.transform));
+        }
+        return canvases;
+    }
+
+    /// <summary>The right and wrong answer sounds, in that order.</summary>
+    static List<AudioClip> AnswerSounds()
+    {
+        return new List<AudioClip> { AudioClip.Create("correct", 44100, 1, 44100, false), AudioClip.Create("wrong", 44100, 1, 44100, false) };
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -44,23 +45,13 @@ static partial class Scenes
         Set(ui, "questionImage", Img("Picture", canvas));
         Set(ui, "questionMark", Picture("question_mark"));
         Set(ui, "QuestionTxt", Label("Question", canvas).GetComponent<UIArabic>());
-        var answers = new List<UIArabic>();
-        var canvases = new List<CanvasGroup>();
-        for (int i = 1; i <= 4; i++)
-        {
-            int answer = i;
-            var button = Btn("Answer" + i, canvas, () => ui.AnswerQuestion(answer));
-            button.transform.position = new Vector3(0, -100 * i, 0);
-            var group = button.gameObject.AddComponent<CanvasGroup>();
-            group.interactable = false;
-            canvases.Add(group);
-            answers.Add(Label("Answer" + i, button.transform).GetComponent<UIArabic>());
-        }
-        Set(ui, "answersTxt", answers);
+        var canvases = AnswerButtons(canvas, ui.AnswerQuestion, out var answers);
+        canvases.ForEach(group => group.interactable = false);
+        Set(ui, "answersTxt", answers.Select(text => text.GetComponent<UIArabic>()).ToList());
         Set(ui, "answersCanvases", canvases);
         Set(ui, "coinsAward", 2000);
         Set(ui, "sfxAudioSource", go.AddComponent<AudioSource>());
-        Set(ui, "sfx", new List<AudioClip> { AudioClip.Create("correct", 44100, 1, 44100, false), AudioClip.Create("wrong", 44100, 1, 44100, false) });
+        Set(ui, "sfx", AnswerSounds());
 
         Set(ui, "coinsIcon", Obj("CoinIcon", canvas));
         Set(ui, "coinsTxt", Label("Coins", canvas).GetComponent<UIArabic>());

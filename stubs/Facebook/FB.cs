@@ -68,8 +68,6 @@ namespace Facebook.Unity
     {
         static int tokens;
 
-        public static bool IsInitialized { get; private set; }
-
         public static bool IsLoggedIn
         {
             get { return AccessToken.CurrentAccessToken != null; }
@@ -77,7 +75,6 @@ namespace Facebook.Unity
 
         public static void Init(Action onInitComplete)
         {
-            IsInitialized = true;
             onInitComplete();
         }
 

@@ -89,7 +89,8 @@ namespace GameSparks.Api.Requests
         }
     }
 
-    public class FacebookConnectRequest : GSRequest<AuthenticationResponse>
+    /// <summary>Signs in the same local player as the device, given a token.</summary>
+    public class FacebookConnectRequest : DeviceAuthenticationRequest
     {
         string accessToken;
 
@@ -97,9 +98,7 @@ namespace GameSparks.Api.Requests
 
         internal override bool Handle(AuthenticationResponse response)
         {
-            response.UserId = Backend.Me.Id;
-            response.DisplayName = Backend.Me.DisplayName;
-            return !string.IsNullOrEmpty(accessToken);
+            return base.Handle(response) && !string.IsNullOrEmpty(accessToken);
         }
     }
 

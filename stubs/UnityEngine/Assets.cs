@@ -53,7 +53,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public byte[] bytes { get; internal set; }
-        public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
     }
 
     public class Font : Object
@@ -79,7 +78,6 @@ namespace UnityEngine
     {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static Object Load(string path, Type type)
         {
             var file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path);
@@ -203,7 +201,6 @@ namespace UnityEngine
         public bool isDone { get { return task.IsCompleted; } }
         public string error { get { return task.IsCompleted ? task.Result.error : null; } }
         public byte[] bytes { get { return task.IsCompleted ? task.Result.bytes : null; } }
-        public string text { get { return bytes == null ? "" : System.Text.Encoding.UTF8.GetString(bytes); } }
 
         /// <summary>Takes the picture's size from its PNG header; other data gives a 1x1 picture.</summary>
         public void LoadImageIntoTexture(Texture2D texture)

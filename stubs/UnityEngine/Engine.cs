@@ -226,7 +226,7 @@ namespace UnityEngine
             building = new List<Behaviour>();
             foreach (var g in Tree(root).ToList())
             {
-                var copy = new GameObject(g.name, g.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
+                var copy = g.transform is RectTransform ? new GameObject(g.name, typeof(RectTransform)) : new GameObject(g.name);
                 copy.tag = g.tag;
                 copy.activeSelfField = g.activeSelfField;
                 map[g] = copy;
@@ -240,16 +240,16 @@ namespace UnityEngine
                     pairs.Add(new KeyValuePair<Component, Component>(c, cc));
                 }
             }
-            foreach (var p in pairs) CopyFields(p.Key, p.Value, p.Key.GetType(), map);
+            foreach (var p in pairs) CopyFields(p.Key, p.Value, map);
             var made = building;
             building = saved;
             foreach (var b in made) if (b.gameObject.activeInHierarchy) Wake(b);
             return (Object)map[original];
         }
 
-        static void CopyFields(object from, object to, Type type, Dictionary<object, object> map)
+        static void CopyFields(object from, object to, Dictionary<object, object> map)
         {
-            for (var t = type; t != null && t != typeof(Component); t = t.BaseType)
+            for (var t = from.GetType(); t != null && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(All | BindingFlags.DeclaredOnly).Where(f => !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly))
                 {
                     var v = f.GetValue(from);
@@ -268,8 +268,7 @@ namespace UnityEngine
         /// <summary>Taps the n-th active, interactable button, toggle or GUI button with that name.</summary>
         public static bool Tap(string name, int n = 1)
         {
-            var targets = Live().Where(g => g.activeInHierarchy && g.name == name && Shown(g) && Interactable(g))
-                .SelectMany(g => g.components).Where(c => (c is Button || c is Toggle) && ((Selectable)c).interactable && ((Behaviour)c).enabled).ToList();
+            var targets = Live().Where(g => g.activeInHierarchy && g.name == name && Shown(g) && Interactable(g)).SelectMany(g => g.components).Where(Tappable).ToList();
             if (n <= targets.Count)
             {
                 try
@@ -284,10 +283,12 @@ namespace UnityEngine
             return false;
         }
 
+        static bool Tappable(Component c) { return (c is Button || c is Toggle) && ((Selectable)c).interactable && ((Behaviour)c).enabled; }
+
         static bool Interactable(GameObject g)
         {
             for (var t = g.transform; t != null; t = t.parent)
-                if (t.gameObject.components.OfType<CanvasGroup>().Any(cg => !cg.interactable || cg.alpha <= 0)) return false;
+                if (t.gameObject.components.OfType<CanvasGroup>().Any(cg => !cg.interactable)) return false;
             return true;
         }
 
@@ -311,7 +312,7 @@ namespace UnityEngine
                     if (!string.IsNullOrEmpty(text)) sb.Append("  " + g.name + ": " + text.Replace("\n", "\n    ") + "\n");
                 }
             foreach (var l in guiLabels) sb.Append("  gui: " + l.Replace("\n", "\n    ") + "\n");
-            var taps = live.Where(g => Interactable(g) && g.components.Any(c => (c is Button || c is Toggle) && ((Selectable)c).interactable && ((Behaviour)c).enabled))
+            var taps = live.Where(g => Interactable(g) && g.components.Any(Tappable))
                 .Select(g => g.components.OfType<Toggle>().Any() ? g.name + (g.GetComponent<Toggle>().isOn ? " [x]" : " [ ]") : g.name).Concat(guiButtons)
                 .GroupBy(x => x).Select(x => x.Count() > 1 ? x.Key + " (x" + x.Count() + ")" : x.Key);
             sb.Append("  tap: " + string.Join(" | ", taps) + "\n");

@@ -45,7 +45,7 @@ namespace UnityEngine
         public string tag = "Untagged";
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object") { }
+        /// <summary>A new object in the scene; given typeof(RectTransform), a UI object whose transform is a RectTransform.</summary>
         public GameObject(string name, params Type[] types)
         {
             this.name = name;
@@ -53,7 +53,6 @@ namespace UnityEngine
             transform.gameObject = this;
             components.Add(transform);
             Engine.objects.Add(this);
-            foreach (var t in types.Where(t => !typeof(Transform).IsAssignableFrom(t))) AddComponent(t);
         }
 
         public GameObject gameObject { get { return this; } }
@@ -145,7 +144,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);

@@ -12,12 +12,11 @@ namespace UnityEngine
         [NonSerialized] internal List<Transform> children = new List<Transform>();
         public Vector3 position, localScale = Vector3.one, eulerAngles;
 
-        public Transform parent { get { return _parent; } set { SetParent(value); } }
+        public Transform parent { get { return _parent; } }
         public Transform root { get { return _parent == null ? this : _parent.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public void SetParent(Transform p) { SetParent(p, true); }
-        public void SetParent(Transform p, bool worldPositionStays)
+        public void SetParent(Transform p)
         {
             bool was = gameObject.activeInHierarchy;
             if (_parent != null) _parent.children.Remove(this);
