@@ -190,9 +190,9 @@ public class CategoryData : ScriptableObject
 
         if (isViaCoins)
         {
-            // Jumping away leaves the current question unanswered, except when it is the final
+            // Jumping ahead leaves the current question unanswered, except when it is the final
             // one.
-            if (!_questionsLeftUnanswered.Contains(_lastUnlockedQuestion) && (_lastUnlockedQuestion < _numberOfQuestions))
+            if ((questionToUnlock > _lastUnlockedQuestion) && !_questionsLeftUnanswered.Contains(_lastUnlockedQuestion) && (_lastUnlockedQuestion < _numberOfQuestions))
                 _questionsLeftUnanswered.Add(_lastUnlockedQuestion);
 
             if ((questionToUnlock < _lastUnlockedQuestion) && !_questionsLeftUnanswered.Contains(questionToUnlock)
@@ -305,6 +305,7 @@ public class CategoryData : ScriptableObject
         PlayerPrefs.SetInt(PlayerPrefs_IsCompleted, 0);
 
         _isLastQuestionAnswered = false;
+        _answeredQuestions.Clear();
     }
 
     #endregion

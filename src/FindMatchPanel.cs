@@ -39,6 +39,7 @@ public class FindMatchPanel : MonoBehaviour
             title.SetText("Finding match...", "جاري البحث ...");
             confirmationBtn.gameObject.SetActive(false);
             cancelBtn.gameObject.SetActive(true);
+            cancelBtn.interactable = true;
 		});
 	}
 
@@ -72,8 +73,6 @@ public class FindMatchPanel : MonoBehaviour
 	{
         title.SetText("Match not found, try again", "لا توجد مباراة، حاول مرة أخرى");
         cancelBtn.gameObject.SetActive(false);
-		// Restores the cancel button, which may still be disabled from a pending cancel, so the
-		// next search starts with it usable.
 		cancelBtn.interactable = true;
         confirmationBtn.gameObject.SetActive(true);
 	}

@@ -53,14 +53,14 @@ public class UIArabic : MonoBehaviour {
         //using player prefs to save langauge 
         currentLangauge = (Langauge)PlayerPrefs.GetInt("Language", 0);
         // FirstTime marks that a default has been stored. Any system language other than English
-        // stores 1.
+        // stores Arabic.
         if (PlayerPrefs.GetInt("FirstTime", -1) == -1)
         {
             PlayerPrefs.SetInt("FirstTime", 1);
             if (Application.systemLanguage == SystemLanguage.English)
-                PlayerPrefs.SetInt("Language", 0);
-            else
                 PlayerPrefs.SetInt("Language", 1);
+            else
+                PlayerPrefs.SetInt("Language", 0);
         }
     }
 

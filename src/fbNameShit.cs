@@ -44,7 +44,7 @@ public class fbNameShit : MonoBehaviour
             }
             else
             {
-                name.GetComponent<UIArabic>().SetText(PlayerPrefs.GetString("fbname"), "");
+                name.GetComponent<UIArabic>().SetText(PlayerPrefs.GetString("fbname"), PlayerPrefs.GetString("fbname"));
             }
         }
     }
@@ -74,7 +74,7 @@ public class fbNameShit : MonoBehaviour
             }
             else
             {
-                name.GetComponent<UIArabic>().SetText(PlayerPrefs.GetString("fbname"), "");
+                name.GetComponent<UIArabic>().SetText(PlayerPrefs.GetString("fbname"), PlayerPrefs.GetString("fbname"));
             }
         }
     }

@@ -19,6 +19,8 @@ public class FacebookTests
         File.WriteAllText(players, "[{\"id\":\"karim\",\"name\":\"Karim\",\"facebookId\":\"100001\",\"online\":true},{\"id\":\"nour\",\"name\":\"Nour\",\"facebookId\":\"\",\"online\":false}]");
         var o = HostRun.Play("wait 1\ntap Multiplayer\ntap Friends\ntap Challenge\nwait 3", null, ("FB_USER_ID", "555"), ("FB_USER_NAME", "رامي"), ("GAMESPARKS_PLAYERS", players));
         Assert.Contains("Welcome: Welcome \n  FBName: رامي\n", o);
+        var arabic = HostRun.Play("wait 1", HostRun.NewPrefs("{\"Language\":0,\"FirstTime\":1}"), ("FB_USER_ID", "555"), ("FB_USER_NAME", "رامي"));
+        Assert.Contains("FBName: " + ArabicSupport.ArabicFixer.Fix("رامي") + "\n", arabic);
         Assert.Contains("  Friend" + Pic + "100001" + Size + "  FriendName: Karim\n  FriendName: Nour\n", o);
         Assert.Contains("  Challenger" + Pic + "100001" + Size + "  ChallengeMessage: Waiting for Karim to respond", o);
         Assert.StartsWith("== MultiplayerGameplay ==\n  Player" + Pic + "555" + Size + "  PlayerName: رامي\n  Challenger" + Pic + "100001" + Size + "  ChallengerName: Karim\n  Timer",

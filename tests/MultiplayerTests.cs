@@ -25,10 +25,11 @@ public class MultiplayerTests
 
         var offline = Path.Combine(Path.GetTempPath(), "players-" + Guid.NewGuid().ToString("N") + ".json");
         File.WriteAllText(offline, "[{ \"id\": \"salma\", \"name\": \"Salma\", \"facebookId\": \"100002\", \"online\": false }]");
-        var none = HostRun.Play(Lobby + "tap FindMatch\nwait 3\ntap Find\ntap Cancel\nwait 1", null, ("GAMESPARKS_PLAYERS", offline));
+        var none = HostRun.Play(Lobby + "tap FindMatch\nwait 3\ntap Find\ntap Cancel\nwait 1\ntap FindMatch\ntap Cancel\nwait 1", null, ("GAMESPARKS_PLAYERS", offline));
         Assert.Contains("FindMatchTitle: Match not found, try again\n  tap: Euro2016 [x] | Find |", none);
         Assert.Contains("> tap Find\n== MultiplayerLobby ==\n  FindMatchTitle: Finding match...", none);
         Assert.Contains("> tap Cancel\n== MultiplayerLobby ==\n  FindMatchTitle: Canceling match...", none);
+        Assert.DoesNotContain("no 'Cancel'", none);
         Assert.Equal("== MultiplayerLobby ==\n  tap: FindMatch | Friends | Back | Logs\n", HostRun.LastScreen(none));
     }
 

@@ -14,10 +14,10 @@ using Xunit;
 public class OptionsTests
 {
     static readonly string Prefs = HostRun.NewPrefs();
-    // First start (Arabic), then a second start with some progress to reset.
+    // First start on an Arabic system, then a second start with some progress to reset.
     static readonly Lazy<string[]> First = new Lazy<string[]>(() => HostRun.Play(
         "tap Options\ntap Leaderboard\ntap FreeCoins\ntap Leaderboard\ntap Help\ntap English\ntap CloseHelp\n" +
-        "tap Rate\ntap CloseRate\ntap Back\ntap Play\ntap Euro2016\ntap QuestionCard", Prefs).Split("\n> "));
+        "tap Rate\ntap CloseRate\ntap Back\ntap Play\ntap Euro2016\ntap QuestionCard", Prefs, ("LANG", "ar_SA.UTF-8")).Split("\n> "));
     static readonly Lazy<string[]> Second = new Lazy<string[]>(() =>
     {
         _ = First.Value;
@@ -32,10 +32,11 @@ public class OptionsTests
     static readonly string ArabicTitle = "Title: " + ArabicFixer.Fix("الإعدادات");
 
     [Fact]
-    public void GameStartsInArabicAndTheLanguageButtonsSwitchEveryLabelAndAreKept()
+    public void GameStartsInTheSystemsLanguageAndTheLanguageButtonsSwitchEveryLabelAndAreKept()
     {
         var s = First.Value;
         Assert.Contains("== MainMenu ==\n  Coins: ٥٠٠\n", s[0]);
+        Assert.Contains("== MainMenu ==\n  Coins: 500\n", HostRun.Play("", HostRun.NewPrefs(), ("LANG", "en_US.UTF-8")));
         Assert.Contains(ArabicTitle + "\n  Coins: ٥٠٠\n  tap: English | Reset", s[1]);
         Assert.Contains("Title: Options\n  Coins: 1000\n  HelpText: Answer the questions", s[6]);
         Assert.Contains("tap: Arabic | Reset", s[6]);

@@ -56,6 +56,13 @@ public class RulesTests
         data.UpdateLastUnlockedQuestion(ref question);
         data = Load("UAE");
         Assert.Equal((4, 2, "2", "3", 1), (data.LastUnlockedQuestion, question, string.Join(",", data.QuestionsLeftUnanswered), string.Join(",", data.QuestionsLeftLocked), data.NumberOfAnsweredQuestions));
+        // Buying a question below the last unlocked one leaves that one as it is.
+        data.ResetData();
+        question = 3;
+        data.UpdateLastUnlockedQuestion(ref question, true);
+        question = 2;
+        data.UpdateLastUnlockedQuestion(ref question, true);
+        Assert.Equal(("1,2", "", 0), (string.Join(",", data.QuestionsLeftUnanswered), string.Join(",", data.QuestionsLeftLocked), data.NumberOfAnsweredQuestions));
     }
 
     [Fact]
@@ -121,6 +128,10 @@ public class RulesTests
             Answer(true, viaHelp);
             seen.Add((gm.Coins, 0));
         }
+        gm.GetCategoryData(Euro).ResetData();
+        gm.SetCurrentQuestion(Euro, QuestionSubCategory.None, 1, 1);
+        Answer(true);
+        seen.Add((gm.Coins, 0));
         gm.Coins = 800;
         for (int i = 0; i < 6; i++)
         {
@@ -129,7 +140,7 @@ public class RulesTests
             seen.Add((gm.Coins, InterstitialAd.ShownCount - shown));
         }
         PlayerPrefs.SetInt("noads", 0);
-        Assert.Equal(new[] { (800, 0), (800, 0), (800, 0), (2300, 0), (300, 0), (0, 0), (0, 1), (0, 1), (0, 1), (0, 1) }, seen);
+        Assert.Equal(new[] { (800, 0), (800, 0), (800, 0), (2300, 0), (2800, 0), (300, 0), (0, 0), (0, 1), (0, 1), (0, 1), (0, 1) }, seen);
     }
 
     [Fact]
