@@ -29,6 +29,28 @@ public class OptionsTests
         return HostRun.Play("tap Options\ntap Arabic\ntap Reset\ntap Cancel\ntap Reset\ntap Ok\ntap Leaderboard\n" +
             "tap Back\ntap Play\ntap Euro2016\ntap QuestionCard", Prefs).Split("\n> ");
     });
+    // Two starts with the connectivity check answered from here.
+    static readonly Lazy<string[]> Online = new Lazy<string[]>(() =>
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        Task.Run(async () =>
+        {
+            while (true)
+                using (var client = await listener.AcceptTcpClientAsync())
+                {
+                    var stream = client.GetStream();
+                    await stream.ReadAtLeastAsync(new byte[4096], 1, false);
+                    var body = "<!doctype html><html itemscope itemtype=\"http://schema.org/WebPage\"><body></body></html>";
+                    await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nConnection: close\r\nContent-Length: " + body.Length + "\r\n\r\n" + body));
+                }
+        });
+        var proxy = ("http_proxy", "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+        var prefs = HostRun.NewPrefs();
+        var runs = new[] { HostRun.Play("tap Options\ntap FreeCoins\ntap Leaderboard\ntap Back", prefs, proxy), HostRun.Play("", prefs, proxy) };
+        listener.Stop();
+        return runs;
+    });
     static readonly string ArabicTitle = "Title: " + ArabicFixer.Fix("الإعدادات");
 
     [Fact]
@@ -68,11 +90,11 @@ public class OptionsTests
     }
 
     [Fact]
-    public void LeaderboardShowsTheCoinsLastReported()
+    public void LeaderboardShowsTheCoinsLastReportedOnlyWhenSignedIn()
     {
-        Assert.Contains("log: Leaderboard YOUR_LEADERBOARD_ID: 500\n", First.Value[2]);
-        Assert.Contains("log: Leaderboard YOUR_LEADERBOARD_ID: 1000\n", First.Value[4]);
-        Assert.Contains("log: Leaderboard YOUR_LEADERBOARD_ID: 0\n", Second.Value[7]);
+        Assert.Contains("log: Leaderboard YOUR_LEADERBOARD_ID: 1000\n", Online.Value[0].Split("\n> ")[3]);
+        foreach (var screen in new[] { First.Value[2], First.Value[4], Second.Value[7] })
+            Assert.Contains("log: Leaderboard YOUR_LEADERBOARD_ID: no player signed in\n", screen);
     }
 
     [Fact]
@@ -91,24 +113,7 @@ public class OptionsTests
     [Fact]
     public void SignsInToPlayGamesOncePerRunOnlyWhenThePageAnswers()
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        Task.Run(async () =>
-        {
-            while (true)
-                using (var client = await listener.AcceptTcpClientAsync())
-                {
-                    var stream = client.GetStream();
-                    await stream.ReadAtLeastAsync(new byte[4096], 1, false);
-                    var body = "<!doctype html><html itemscope itemtype=\"http://schema.org/WebPage\"><body></body></html>";
-                    await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nConnection: close\r\nContent-Length: " + body.Length + "\r\n\r\n" + body));
-                }
-        });
-        var proxy = ("http_proxy", "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
-        var prefs = HostRun.NewPrefs();
-        var runs = new[] { HostRun.Play("tap Options\ntap Back", prefs, proxy), HostRun.Play("", prefs, proxy) };
-        listener.Stop();
-        Assert.All(runs, run => Assert.Single(run.Split('\n'), l => l == "log: Play Games signed in"));
+        Assert.All(Online.Value, run => Assert.Single(run.Split('\n'), l => l == "log: Play Games signed in"));
         Assert.DoesNotContain("Play Games", string.Join("", First.Value));
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for Google Play Games (GooglePlayGames): activating it lets Social sign in; the leaderboard UI is logged.
+// Stands in for Google Play Games (GooglePlayGames): activating it lets Social sign in; the leaderboard UI is logged, and only for a signed-in player.
 namespace GooglePlayGames.BasicApi
 {
     public class PlayGamesClientConfiguration
@@ -37,8 +37,11 @@ namespace GooglePlayGames
         public void ShowLeaderboardUI(string leaderboardId)
         {
             long score;
-            UnityEngine.Debug.Log("Leaderboard " + leaderboardId + ": "
-                + (UnityEngine.Social.Scores.TryGetValue(leaderboardId, out score) ? score.ToString() : "no score"));
+            if (!UnityEngine.Social.SignedIn)
+                UnityEngine.Debug.Log("Leaderboard " + leaderboardId + ": no player signed in");
+            else
+                UnityEngine.Debug.Log("Leaderboard " + leaderboardId + ": "
+                    + (UnityEngine.Social.Scores.TryGetValue(leaderboardId, out score) ? score.ToString() : "no score"));
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for Unity's Social API (UnityEngine.Social) as served by Google Play Games: scores are kept per board.
+// Stands in for Unity's Social API (UnityEngine.Social) as served by Google Play Games: scores are kept per board while a player is signed in.
 using System;
 using System.Collections.Generic;
 
@@ -17,13 +17,15 @@ namespace UnityEngine
     public static class Social
     {
         internal static readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
+        internal static bool SignedIn;
 
         public static ILocalUser localUser { get; } = new LocalUser();
 
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
-            Scores[board] = score;
-            callback(true);
+            if (SignedIn)
+                Scores[board] = score;
+            callback(SignedIn);
         }
 
         class LocalUser : ILocalUser
@@ -31,10 +33,10 @@ namespace UnityEngine
             // Signs in only once Play Games has been activated.
             public void Authenticate(Action<bool> callback)
             {
-                bool ok = GooglePlayGames.PlayGamesPlatform.Activated;
-                if (ok)
+                SignedIn = GooglePlayGames.PlayGamesPlatform.Activated;
+                if (SignedIn)
                     Debug.Log("Play Games signed in");
-                callback(ok);
+                callback(SignedIn);
             }
         }
     }
