@@ -33,15 +33,23 @@ public class MultiplayerTests
     }
 
     [Fact]
-    public void FriendsAreListedAndAnOnlineFriendIsChallengedOrTheChallengeWithdrawn()
+    public void FriendsAreListedAndChallengedOrTheChallengeWithdrawnABusyFriendIsInAGameAndAChallengeToYouIsAccepted()
     {
-        var output = System.Text.RegularExpressions.Regex.Replace(HostRun.Play(Lobby + "tap Friends\ntap Challenge #2\ntap Cancel\ntap Ok\ntap Challenge\nwait 3"), "  \\w+Picture: .*\n", "");
-        Assert.Contains("FriendName: Karim\n  FriendName: Salma\n  FriendName: Youssef\n  tap: FindMatch | Euro2016 [x] | Friends | Back | Challenge (x2) |", output);
+        var output = System.Text.RegularExpressions.Regex.Replace(HostRun.Play(Lobby + "tap Friends\ntap Challenge #2\ntap Cancel\ntap Ok\ntap Challenge #4\nwait 3\ntap Ok\ntap Challenge\nwait 3"), "  \\w+Picture: .*\n", "");
+        Assert.Contains("FriendName: Karim\n  FriendName: Salma\n  FriendName: Youssef\n  FriendName: Omar\n  FriendName: Nour\n  FriendName: Hassan\n  tap: FindMatch | Euro2016 [x] | Friends | Back | Challenge (x5) |", output);
         Assert.Contains("> tap Challenge #2\n== MultiplayerLobby ==\n  ChallengeMessage: Waiting for Youssef to respond\n", output);
         Assert.Contains("> tap Cancel\n== MultiplayerLobby ==\n  ChallengeMessage: Request Canceled\n", output);
         Assert.Contains("> tap Ok\n== MultiplayerLobby ==\n  FriendName: Karim\n", output);
+        Assert.Contains("> wait 3\n== MultiplayerLobby ==\n  ChallengeMessage: Player in game\n", output);
         Assert.Contains("ChallengeMessage: Waiting for Karim to respond", output);
         Assert.Contains("== MultiplayerGameplay ==\n  PlayerName: Player\n  ChallengerName: Karim\n", HostRun.LastScreen(output));
+
+        var challenger = Path.Combine(Path.GetTempPath(), "players-" + Guid.NewGuid().ToString("N") + ".json");
+        File.WriteAllText(challenger, "[{ \"id\": \"layla\", \"name\": \"Layla\", \"facebookId\": \"100007\", \"online\": true, \"challenge\": { \"after\": 5, \"category\": \"UAE\" } }]");
+        var challenged = HostRun.Play(Lobby + "wait 5\ntap Accept\nwait 2", null, ("GAMESPARKS_PLAYERS", challenger));
+        Assert.Contains("ChallengeMessage: Layla challenges you\n  tap: Accept | Decline", challenged);
+        Assert.StartsWith("== MultiplayerGameplay ==", HostRun.LastScreen(challenged));
+        Assert.Contains("ChallengerName: Layla\n  WaitingForPlayer: Waiting for the other player...", HostRun.LastScreen(challenged));
     }
 
     [Fact]

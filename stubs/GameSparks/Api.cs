@@ -85,6 +85,7 @@ namespace GameSparks.Api.Requests
         {
             response.UserId = Backend.Me.Id;
             response.DisplayName = Backend.Me.DisplayName;
+            Backend.SignedIn();
             return true;
         }
     }
@@ -152,10 +153,17 @@ namespace GameSparks.Api.Requests
             if (p == null) return false;
             var c = Backend.Create(Backend.Me, p, data);
             response.ChallengeInstanceId = c.ChallengeId;
-            if (p.Online == true)
+            // The file's "reply", else accept when online and let it expire when offline.
+            var reply = p.entry.TryGetProperty("reply", out var r) ? r.GetString() : p.Online == true ? "accept" : "none";
+            if (reply != "none")
                 Backend.Later(Backend.Moment, () =>
                 {
                     if (Backend.Pending(c.ChallengeId, true) == null) return;
+                    if (reply != "accept")
+                    {
+                        Backend.Decline(reply == "busy" ? "in a game" : null);
+                        return;
+                    }
                     Backend.Send(new ChallengeAcceptedMessage { Challenge = c });
                     Backend.Start(c);
                 });

@@ -1,4 +1,4 @@
-// Stands in for the GameSparks SDK's core (GameSparks.Core) and the backend itself: plain, in-process, players from players.json.
+// Stands in for the GameSparks SDK's core (GameSparks.Core) and the backend itself: plain, in-process, players from players.json, who reply to your challenges and challenge you as it says.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,6 +32,7 @@ namespace GameSparks.Core
         public string DisplayName { get; set; }
         public GSData ExternalIds { get; set; }
         public bool? Online { get; set; }
+        internal JsonElement entry;
     }
 
     public class GSChallenge
@@ -65,6 +66,7 @@ namespace GameSparks.Core
         internal static readonly List<GSPlayer> Players = Load();
         internal static GSChallenge challenge;
         internal static int searches, count;
+        static bool signedIn;
         static readonly List<KeyValuePair<float, Action>> queue = new List<KeyValuePair<float, Action>>();
 
         static List<GSPlayer> Load()
@@ -77,6 +79,7 @@ namespace GameSparks.Core
                     DisplayName = p.GetProperty("name").GetString(),
                     ExternalIds = new GSData().Add("FB", p.GetProperty("facebookId").GetString()),
                     Online = p.GetProperty("online").GetBoolean(),
+                    entry = p.Clone(),
                 }).ToList();
         }
 
@@ -101,6 +104,16 @@ namespace GameSparks.Core
         internal static void Send<T>(T message) where T : GSMessage<T>
         {
             Later(Reply, () => { if (GS.Available) GSMessage<T>.Listener?.Invoke(message); });
+        }
+
+        /// <summary>Each player with a "challenge" in the file challenges the local player once, that long after the first sign-in, unless a challenge is on then.</summary>
+        internal static void SignedIn()
+        {
+            if (signedIn) return;
+            signedIn = true;
+            foreach (var p in Players)
+                if (p.entry.TryGetProperty("challenge", out var c))
+                    Later(c.GetProperty("after").GetSingle(), () => { if (challenge == null) Challenge(p.Id, c.GetProperty("category").GetString()); });
         }
 
         internal static GSChallenge Pending(string id, bool mine)
