@@ -39,12 +39,11 @@ static partial class Scenes
         Btn("Music", canvas, music.OneButtonMusic);
     }
 
-    /// <summary>The inactive shop panel: a Buy button for each ShopItems product, Restore, WatchAD and Close, and its coins label.</summary>
+    /// <summary>The inactive shop panel: a Buy button for each ShopItems product, Restore, WatchAD and Close.</summary>
     static GameObject ShopPanel(Transform canvas)
     {
         var panel = Obj("ShopPanel", canvas, false);
         var shop = panel.AddComponent<Shop>();
-        Label("ShopCoins", panel.transform).gameObject.tag = "coin";
         for (int i = 0; i < 6; i++)
         {
             int item = i;
