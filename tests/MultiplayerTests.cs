@@ -37,7 +37,7 @@ public class MultiplayerTests
     public void FriendsAreListedAndChallengedOrTheChallengeWithdrawnABusyFriendIsInAGameAndAChallengeToYouIsAccepted()
     {
         var output = System.Text.RegularExpressions.Regex.Replace(HostRun.Play(Lobby + "tap Friends\ntap Challenge #2\ntap Cancel\ntap Ok\ntap Challenge #4\nwait 3\ntap Ok\ntap Challenge\nwait 3"), "  \\w+Picture: .*\n", "");
-        Assert.Contains("FriendName: Karim\n  FriendName: Salma\n  FriendName: Youssef\n  FriendName: Omar\n  FriendName: Nour\n  FriendName: Hassan\n  tap: FindMatch | Euro2016 [x] | Friends | Back | Challenge (x5) |", output);
+        Assert.Contains("FriendName: Karim\n  FriendName: Salma\n  FriendName: Youssef\n  FriendName: Omar\n  FriendName: Nour\n  FriendName: Hassan\n  tap: Euro2016 [x] | Challenge (x5) | Close | Logs", output);
         Assert.Contains("> tap Challenge #2\n== MultiplayerLobby ==\n  ChallengeMessage: Waiting for Youssef to respond\n", output);
         Assert.Contains("> tap Cancel\n== MultiplayerLobby ==\n  ChallengeMessage: Request Canceled\n", output);
         Assert.Contains("> tap Ok\n== MultiplayerLobby ==\n  FriendName: Karim\n", output);
@@ -50,7 +50,8 @@ public class MultiplayerTests
         var challenged = HostRun.Play(Lobby + "wait 5\ntap Accept\nwait 2", null, ("GAMESPARKS_PLAYERS", challenger));
         Assert.Contains("ChallengeMessage: Layla challenges you\n  tap: Accept | Decline", challenged);
         Assert.StartsWith("== MultiplayerGameplay ==", HostRun.LastScreen(challenged));
-        Assert.Contains("ChallengerName: Layla\n  WaitingForPlayer: Waiting for the other player...", HostRun.LastScreen(challenged));
+        Assert.Contains("ChallengerName: Layla\n", HostRun.LastScreen(challenged));
+        Assert.Contains("WaitingForPlayer: Waiting for the other player...\n  tap: Logs", HostRun.LastScreen(challenged));
     }
 
     [Fact]
@@ -60,7 +61,7 @@ public class MultiplayerTests
             HostRun.NewPrefs("{\"Language\":1,\"FirstTime\":1,\"Coins\":10000}"));
         Assert.Contains("ResultText: Correct!", solved);
         Assert.Contains("Coins: 9000\n", solved);
-        var end = solved.Substring(solved.LastIndexOf("WaitingForPlayer"));
+        var end = solved.Substring(solved.LastIndexOf("> wait 3"));
         Assert.True(end.Contains("WinLoseTitle: You Won !\n  PlayerScore: 5\n") && end.Contains("WinLoseCoinsText: + 2000\n") && end.Contains("Coins: 7000\n")
             || end.Contains("WinLoseTitle: Draw !\n  PlayerScore: 5\n  ChallengerScore: 5\n  WinLoseCoinsText: + 1000\n") && end.Contains("Coins: 6000\n"), end);
         Assert.StartsWith("== MultiplayerLobby ==", HostRun.LastScreen(solved));
@@ -69,7 +70,7 @@ public class MultiplayerTests
             HostRun.NewPrefs("{\"Language\":1,\"FirstTime\":1,\"Coins\":1500}"));
         Assert.Contains("> tap Remove2\n", missed);
         Assert.Matches("Coins: 500\n  tap: Answer\\d \\| Answer\\d \\| Solve \\|", missed);
-        Assert.Contains("> wait 7\n== MultiplayerGameplay ==\n  PlayerName: Player\n  ChallengerName: Karim\n  WaitingForPlayer: Waiting for the other player...\n  ResultText: Incorrect!", missed);
+        Assert.Contains("Coins: 500\n  WaitingForPlayer: Waiting for the other player...\n  ResultText: Incorrect!\n  tap: Logs", missed);
         Assert.Contains("QuestionNumber: Question 5", missed);
         Assert.Matches("WinLoseTitle: (You Lost|You Won|Draw) !", missed);
         Assert.Contains("ChallengeMessage: Waiting for Karim to respond", HostRun.LastScreen(missed));
@@ -222,8 +223,8 @@ public class ChallengeToYouTests
         Assert.True(Engine.Tap("Accept"));
         var match = After(2);
         Assert.StartsWith("== MultiplayerGameplay ==", match);
-        Assert.Contains("ChallengerName: Youssef\n  WaitingForPlayer: Waiting for the other player...", match);
-        Assert.DoesNotContain("BackToLobby", match);
+        Assert.Contains("ChallengerName: Youssef\n", match);
+        Assert.Contains("WaitingForPlayer: Waiting for the other player...\n  tap: Logs", match);
         Assert.Contains("tap: BackToLobby", After(10));
         Backend.TakeTurn(true);
         Assert.Contains("QuestionNumber: Question 1\n", After(1));

@@ -16,7 +16,7 @@ public class OptionsTests
     static readonly string Prefs = HostRun.NewPrefs();
     // First start on an Arabic system, then a second start with some progress to reset.
     static readonly Lazy<string[]> First = new Lazy<string[]>(() => HostRun.Play(
-        "tap Options\ntap Leaderboard\ntap FreeCoins\ntap Leaderboard\ntap Help\ntap English\ntap CloseHelp\n" +
+        "tap Options\ntap Leaderboard\ntap FreeCoins\ntap Leaderboard\ntap Help\ntap CloseHelp\ntap English\ntap Help\ntap CloseHelp\n" +
         "tap Rate\ntap CloseRate\ntap Back\ntap Play\ntap Euro2016\ntap QuestionCard", Prefs, ("LANG", "ar_SA.UTF-8")).Split("\n> "));
     static readonly Lazy<string[]> Second = new Lazy<string[]>(() =>
     {
@@ -60,9 +60,9 @@ public class OptionsTests
         Assert.Contains("== MainMenu ==\n  Coins: ٥٠٠\n", s[0]);
         Assert.Contains("== MainMenu ==\n  Coins: 500\n", HostRun.Play("", HostRun.NewPrefs(), ("LANG", "en_US.UTF-8")));
         Assert.Contains(ArabicTitle + "\n  Coins: ٥٠٠\n  tap: English | Reset", s[1]);
-        Assert.Contains("Title: Options\n  Coins: 1000\n  HelpText: Answer the questions", s[6]);
-        Assert.Contains("tap: Arabic | Reset", s[6]);
-        Assert.Contains("Question: Euro 2016 Q", s[13]);
+        Assert.Contains("tap: Arabic | Reset", s[7]);
+        Assert.Contains("Title: Options\n  Coins: 1000\n  HelpText: Answer the questions", s[8]);
+        Assert.Contains("Question: Euro 2016 Q", s[15]);
         var next = Second.Value;
         Assert.Contains("== MainMenu ==\n  Coins: 1000\n", next[0]);
         Assert.Contains(ArabicTitle + "\n  Coins: ١٠٠٠\n  tap: English | Reset", next[2]);
@@ -103,12 +103,12 @@ public class OptionsTests
     {
         var s = First.Value;
         Assert.Contains("Coins: ١٠٠٠\n", s[3]);
-        Assert.Contains("| CloseHelp |", s[5]);
-        Assert.DoesNotContain("CloseHelp", HostRun.LastScreen(s[7]));
-        Assert.Contains("RateText: ", s[8]);
-        Assert.Contains("| CloseRate |", s[8]);
-        Assert.DoesNotContain("CloseRate", HostRun.LastScreen(s[9]));
-        Assert.Contains("== MainMenu ==\n  Coins: 1000\n", s[10]);
+        Assert.Contains("tap: CloseHelp | Logs", s[5]);
+        Assert.DoesNotContain("CloseHelp", HostRun.LastScreen(s[6]));
+        Assert.Contains("RateText: ", s[10]);
+        Assert.Contains("tap: CloseRate | Logs", s[10]);
+        Assert.DoesNotContain("CloseRate", HostRun.LastScreen(s[11]));
+        Assert.Contains("== MainMenu ==\n  Coins: 1000\n", s[12]);
     }
 
     [Fact]

@@ -15,26 +15,26 @@ public class ShopTests
     static readonly string Prefs = HostRun.NewPrefs("{\"Language\":1,\"FirstTime\":1,\"offseteuro\":18}");
     const string Buys = "tap Buy No_ads\ntap Buy coins_1000\ntap Buy coins_2000\ntap Buy coins_4000\ntap Buy coins_10000\ntap Buy coins_500\n";
     // Steps: 1 Shop, 2-7 Buy, 8 Restore, 9 WatchAD, 10 Close, 11-12 Help, 13-17 shop from LevelSelection's buy-coins panel,
-    // 18-20 a wrong answer with music off, 21-23 back to the menu, 24-29 the music buttons.
+    // 18-21 a wrong answer with music off and Retry, 22-24 back to the menu, 25-30 the music buttons.
     static readonly Lazy<string[]> First = new Lazy<string[]>(() => HostRun.Play("tap Shop\n" + Buys +
         "tap Restore\ntap WatchAD\ntap Close\ntap Help\ntap CloseHelp\ntap Play\ntap Legends\ntap Yes\ntap ToShop\ntap Close\n" +
-        "tap Euro2016\ntap QuestionCard\ntap Answer1\ntap Back\ntap Back\ntap Back\n" +
+        "tap Euro2016\ntap QuestionCard\ntap Answer1\ntap Retry\ntap Back\ntap Back\ntap Back\n" +
         "tap MusicOn\ntap MusicOff\nwait 60\ntap Music\ntap Music\ntap Music", Prefs).Split("\n> "));
-    // The next start with no coins: 1 MusicOn while playing, 5 Gameplay, 6-7 shop from the out-of-coins panel and closed, 8 the right answer.
+    // The next start with no coins: 1 MusicOn while playing, 5 Gameplay, 6-7 shop from the out-of-coins panel and closed, 8 the out-of-coins panel closed, 9 the right answer, 12 Back.
     static readonly Lazy<string[]> Next = new Lazy<string[]>(() =>
     {
         _ = First.Value;
         var prefs = JsonNode.Parse(File.ReadAllText(Prefs)).AsObject();
         prefs["Coins"] = 0;
         File.WriteAllText(Prefs, prefs.ToJsonString());
-        return HostRun.Play("tap MusicOn\nwait 60\ntap Play\ntap Euro2016\ntap QuestionCard\ntap ToShop\ntap Close\ntap Answer2\nwait 60\ntap Back", Prefs).Split("\n> ");
+        return HostRun.Play("tap MusicOn\nwait 60\ntap Play\ntap Euro2016\ntap QuestionCard\ntap ToShop\ntap Close\ntap Close\ntap Answer2\nwait 60\ntap Next\ntap Back", Prefs).Split("\n> ");
     });
 
     [Fact]
     public void EachBuyButtonStartsItsProductsPurchaseWhichFailsUnpaid()
     {
         var s = First.Value;
-        Assert.Contains("tap: Buy No_ads | Buy coins_1000 | Buy coins_2000 | Buy coins_4000 | Buy coins_10000 | Buy coins_500 | Restore | WatchAD | Close | Play", s[1]);
+        Assert.Contains("tap: Buy No_ads | Buy coins_1000 | Buy coins_2000 | Buy coins_4000 | Buy coins_10000 | Buy coins_500 | Restore | WatchAD | Close | Logs", s[1]);
         var ids = new[] { "removeads_1", "coins_1000", "coins_2000", "coins_4000", "coins_10000", "coins_500" };
         for (int i = 0; i < 6; i++)
         {
@@ -42,9 +42,9 @@ public class ShopTests
             Assert.Contains("Coins: 500\n", s[i + 2]);
         }
         Assert.Contains("BuyCoinsNoAdsMessage: Not enough coins", s[15]);
-        Assert.Contains("| Buy No_ads |", s[16]);
+        Assert.Contains("tap: Buy No_ads |", s[16]);
         Assert.Contains("OutOfCoinsMessage: Not enough coins", Next.Value[5]);
-        Assert.Contains("| Buy No_ads |", Next.Value[6]);
+        Assert.Contains("tap: Buy No_ads |", Next.Value[6]);
     }
 
     [Fact]
@@ -67,29 +67,29 @@ public class ShopTests
         var next = Next.Value;
         Assert.DoesNotContain("OutOfCoins", next[6]);
         Assert.Contains("log: OutOfCoins\n", next[7]);
-        Assert.Contains("OutOfCoinsMessage: Not enough coins\n  tap: Answer1", next[7]);
+        Assert.Contains("OutOfCoinsMessage: Not enough coins\n  tap: FreeCoinsAd | ToShop | Close | Logs", next[7]);
     }
 
     [Fact]
     public void MusicFollowsItsButtonsIsKeptRepeatsOutsideGameplayAndGatesTheAnswerSounds()
     {
         var s = First.Value;
-        Assert.DoesNotContain("audio: play", string.Concat(s.Take(24)));
+        Assert.DoesNotContain("audio: play", string.Concat(s.Take(25)));
         Assert.Contains("log: Vibrate\n", s[20]);
-        Assert.Contains("log: audio: play theme\n", s[24]);
-        Assert.Contains("log: audio: pause theme\n", s[25]);
-        Assert.DoesNotContain("audio", s[26]);
-        Assert.Contains("log: audio: unpause theme\nlog: 0\nlog: audio: play theme\n", s[27]);
-        Assert.Contains("log: audio: pause theme\n", s[28]);
-        Assert.Contains("log: audio: play theme\n", s[29]);
+        Assert.Contains("log: audio: play theme\n", s[25]);
+        Assert.Contains("log: audio: pause theme\n", s[26]);
+        Assert.DoesNotContain("audio", s[27]);
+        Assert.Contains("log: audio: unpause theme\nlog: 0\nlog: audio: play theme\n", s[28]);
+        Assert.Contains("log: audio: pause theme\n", s[29]);
+        Assert.Contains("log: audio: play theme\n", s[30]);
         var next = Next.Value;
         Assert.Contains("log: audio: play theme\n== MainMenu", next[0]);
         Assert.Contains("log: audio: play theme\n", next[1]);
         Assert.Equal(2, next[2].Split("audio: play theme").Length); // once a length, though MusicOn restarted it
         Assert.Contains("log: audio: stop theme\n", next[5]);
-        Assert.Contains("log: audio: play once correct\n", next[8]);
-        Assert.DoesNotContain("audio", next[9]);
-        Assert.Contains("log: audio: play theme\n", next[10]);
+        Assert.Contains("log: audio: play once correct\n", next[9]);
+        Assert.DoesNotContain("audio", next[10]);
+        Assert.Contains("log: audio: play theme\n", next[12]);
     }
 
     [Fact]
@@ -97,7 +97,7 @@ public class ShopTests
     {
         var s = First.Value;
         Assert.Contains("HelpText: Answer the questions", s[11]);
-        Assert.Contains("tap: CloseHelp | Play", s[11]);
+        Assert.Contains("tap: CloseHelp | Logs", s[11]);
         Assert.DoesNotContain("HelpText", s[12]);
         Assert.Contains("tap: Play | Multiplayer | Options | Shop | Help | FreeCoins", s[12]);
     }

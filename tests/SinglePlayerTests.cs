@@ -35,7 +35,7 @@ public class SinglePlayerTests
     [Fact]
     public void CategoriesQuestionsAnswersAndBack()
     {
-        var s = Play("tap Play, tap Euro2016, tap QuestionCard #1, tap Answer3, tap Next, tap Answer1, tap Retry, tap Answer1, tap Retry, tap Answer1, tap Back, tap Back, tap Back",
+        var s = Play("tap Play, tap Euro2016, tap QuestionCard #1, tap Answer3, tap Next, tap Answer1, tap Retry, tap Answer1, tap Retry, tap Close, tap Answer1, tap Retry, tap Back, tap Back, tap Back",
             HostRun.NewPrefs("{" + English + "}"));
         Has(s[1], "Coins: 500\n  Title: Select A Category\n  Euro2016Name: Euro 2016\n  Euro2016Progress: 0%\n  UAEName: UAE League\n  UAEProgress: 0%\n  SaudiName: Saudi League\n"
             + "  SaudiProgress: 0%\n  LegendsName: Legends\n  LegendsLocked: Locked\n  CopaName: Coppa America\n  CopaLocked: Locked\n");
@@ -43,30 +43,30 @@ public class SinglePlayerTests
         Has(s[3], "== Gameplay ==\n  Coins: 500\n  Number: Question 1\n  Picture: [picture e1_3]\n  Question: Euro 2016 Q1?\n  Answer1: A1\n  Answer2: A2\n  Answer3: A3\n  Answer4: A4\n");
         Has(s[4], "Coins: 1000\n", "WinTitle: Correct!\n  WinCoins: 500\n");
         Has(s[5], "Question: Euro 2016 Q2?");
-        Assert.Equal(new[] { "500", "0", "0" }, new[] { 6, 8, 10 }.Select(i => Regex.Match(s[i], @"Coins: (\d+)").Groups[1].Value));
-        Assert.All(new[] { 6, 8, 10 }, i => Has(s[i], "LoseTitle: Wrong!"));
-        Assert.Equal(new[] { false, false, true }, new[] { 6, 8, 10 }.Select(i => s[i].Contains("log: Interstitial shown")));
-        Has(s[11], "Title: Select A Question");
-        Assert.Equal(new[] { "solved", "open", "locked" }, Cards(s[11], 1, 2, 3));
-        Has(s[12], "Title: Select A Category");
-        Has(s[13], "== MainMenu ==");
+        Assert.Equal(new[] { "500", "0", "0" }, new[] { 6, 8, 11 }.Select(i => Regex.Match(s[i], @"Coins: (\d+)").Groups[1].Value));
+        Assert.All(new[] { 6, 8, 11 }, i => Has(s[i], "LoseTitle: Wrong!"));
+        Assert.Equal(new[] { false, false, true }, new[] { 6, 8, 11 }.Select(i => s[i].Contains("log: Interstitial shown")));
+        Has(s[13], "Title: Select A Question");
+        Assert.Equal(new[] { "solved", "open", "locked" }, Cards(s[13], 1, 2, 3));
+        Has(s[14], "Title: Select A Category");
+        Has(s[15], "== MainMenu ==");
     }
 
     [Fact]
     public void HintsForCoinsOrAdsAndNoInterstitialAfterNoAds()
     {
-        var s = Play("tap Play, tap Euro2016, tap QuestionCard #1, tap Show5050, tap Remove2, tap ShowSolve, tap Solve, wait 0.5, tap Next, tap FreeCoinsAd, tap ShowSolve, tap Solve, tap Close, "
-            + "tap Show5050, tap Remove2Ad, tap ShowSolve, tap SolveAd, wait 0.5, tap Next, tap Answer1, tap Retry, tap Answer1, tap Retry, tap Answer1", HostRun.NewPrefs("{" + English + ",\"Coins\":2000,\"noads\":1}"));
+        var s = Play("tap Play, tap Euro2016, tap QuestionCard #1, tap Show5050, tap Remove2, tap ShowSolve, tap Solve, tap Next, tap FreeCoinsAd, tap ShowSolve, tap Solve, tap Close, "
+            + "tap Show5050, tap Remove2Ad, tap ShowSolve, tap SolveAd, tap Next, tap Answer1, tap Retry, tap Close, tap Answer1, tap Retry, tap Close, tap Answer1", HostRun.NewPrefs("{" + English + ",\"Coins\":2000,\"noads\":1}"));
         Has(s[5], "Coins: 1000\n", "Answer3 |");
-        Has(s[8], "Coins: 0\n", "WinTitle: Solved!\n  WinCoins: + 0\n");
-        Has(s[9], "OutOfCoinsMessage: Not enough coins\n  tap: Answer1 | Answer2 | Answer3 | Answer4 | Show5050 | ShowSolve | Help | FreeCoinsAd |");
-        Has(s[10], "Coins: 500\n  Number: Question 2\n");
-        Has(s[12], "Coins: 500\n", "BuyCoinsMessage: Not enough coins");
-        Has(s[15], "Coins: 500\n");
-        Has(s[18], "Coins: 500\n", "WinTitle: Solved!\n  WinCoins: + 0\n");
+        Has(s[7], "Coins: 0\n", "WinTitle: Solved!\n  WinCoins: + 0\n");
+        Has(s[8], "OutOfCoinsMessage: Not enough coins\n  tap: FreeCoinsAd | ToShop | Close | Logs");
+        Has(s[9], "Coins: 500\n  Number: Question 2\n");
+        Has(s[11], "Coins: 500\n", "BuyCoinsMessage: Not enough coins");
+        Has(s[14], "Coins: 500\n");
+        Has(s[16], "Coins: 500\n", "WinTitle: Solved!\n  WinCoins: + 0\n");
         Has(s[24], "LoseTitle: Wrong!");
-        Assert.Equal((2, 2), (Answers(s[5]), Answers(s[15])));
-        Assert.DoesNotContain("OutOfCoins", s[10]);
+        Assert.Equal((2, 2), (Answers(s[5]), Answers(s[14])));
+        Assert.DoesNotContain("OutOfCoins", s[9]);
         Assert.DoesNotContain("Interstitial shown", string.Join("", s));
     }
 
@@ -124,7 +124,8 @@ public class RewardedAdTests
         UnityEngine.Engine.LoadScene("MainMenu");
         After("Play");
         After("Euro2016");
-        var question = After("QuestionCard");
+        After("QuestionCard");
+        var question = After("Close");
         try
         {
             foreach (var (result, notReady) in new[] { (ShowResult.Skipped, false), (ShowResult.Failed, false), (ShowResult.Finished, true) })

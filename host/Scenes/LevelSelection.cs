@@ -44,8 +44,9 @@ static partial class Scenes
         Set(questionCard, "_lockedImage", locked);
         Set(ui, "_questionUICardPrefab", Engine.Prefab(questionCard));
 
+        Btn("Back", canvas, ui.ToMainMenu);
         var shop = ShopPanel(canvas);
-        var purchase = Obj("PurchasePopup", canvas, false).AddComponent<PurchasePopup>();
+        var purchase = Engine.Cover(Obj("PurchasePopup", canvas, false)).AddComponent<PurchasePopup>();
         Set(purchase, "_title", Label("PurchaseTitle", purchase.transform).GetComponent<UIArabic>());
         Set(purchase, "_message", Label("PurchaseMessage", purchase.transform).GetComponent<UIArabic>());
         Set(purchase, "_yesButton", Btn("Yes", purchase.transform));
@@ -54,18 +55,18 @@ static partial class Scenes
         Set(ui, "_insufficientCoinsPanel", BuyCoinsPanel(canvas, "BuyCoins", coins, shop, true));
         Set(ui, "_insufficientCoinsPanelWithoutAds", BuyCoinsPanel(canvas, "BuyCoinsNoAds", coins, shop, false));
 
-        var reset = Obj("ResetPopup", canvas, false).AddComponent<ResetPopup>();
+        var reset = Engine.Cover(Obj("ResetPopup", canvas, false)).AddComponent<ResetPopup>();
         Label("ResetMessage", reset.transform, "Category completed. Start it again?", "اكتملت الأسئلة. هل تريد البدء من جديد؟");
         Set(reset, "_okBtn", Btn("Ok", reset.transform));
         Btn("Cancel", reset.transform, () => reset.gameObject.SetActive(false));
         Set(ui, "_ResetCategoryPopup", reset);
-        Btn("Back", canvas, ui.ToMainMenu);
+        shop.transform.SetAsLastSibling();
     }
 
     /// <summary>An inactive BuyCoinspanel: its message, FreeCoinsAd (its own rewarded ad, or onAd) when withAd, ToShop and Close.</summary>
     static BuyCoinspanel BuyCoinsPanel(Transform canvas, string name, Text coins, GameObject shop, bool withAd, UnityEngine.Events.UnityAction onAd = null)
     {
-        var panel = Obj(name, canvas, false).AddComponent<BuyCoinspanel>();
+        var panel = Engine.Cover(Obj(name, canvas, false)).AddComponent<BuyCoinspanel>();
         panel._coinsTxt = coins;
         panel.shop = shop;
         Label(name + "Message", panel.transform, "Not enough coins", "لا توجد عملات كافية");

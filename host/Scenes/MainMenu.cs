@@ -12,15 +12,10 @@ static partial class Scenes
         var welcome = Label("Welcome", canvas);
         welcome.gameObject.AddComponent<fbNameShit>().name = Label("FBName", canvas);
 
-        var shop = ShopPanel(canvas);
         var menu = Obj("Menu", canvas).AddComponent<MainMenuUIManager>();
         Set(menu, "_coinsTxt", coins);
-        menu.shop = shop;
         var help = Obj("Help", canvas).AddComponent<MainMenuHelp>();
         Set(help, "_coinsTxt", coins);
-        help.helpPanel = Obj("HelpPanel", canvas, false);
-        Label("HelpText", help.helpPanel.transform, "Answer the questions to earn coins.", "أجب عن الأسئلة لتربح العملات.").gameObject.AddComponent<ArabicFixShit>();
-        Btn("CloseHelp", help.helpPanel.transform, help.CloseHelpPanel);
 
         float delay = 0;
         foreach (var b in new[] { Btn("Play", canvas, menu.StartSinglePlayer), Btn("Multiplayer", canvas, menu.StartMuliplayer), Btn("Options", canvas, menu.Options), Btn("Shop", canvas, menu.ToSHop) })
@@ -37,12 +32,17 @@ static partial class Scenes
         music.musicOn = Btn("MusicOn", canvas, music.MusicOn);
         music.musicOff = Btn("MusicOff", canvas, music.MusicOff);
         Btn("Music", canvas, music.OneButtonMusic);
+
+        help.helpPanel = Engine.Cover(Obj("HelpPanel", canvas, false));
+        Label("HelpText", help.helpPanel.transform, "Answer the questions to earn coins.", "أجب عن الأسئلة لتربح العملات.").gameObject.AddComponent<ArabicFixShit>();
+        Btn("CloseHelp", help.helpPanel.transform, help.CloseHelpPanel);
+        menu.shop = ShopPanel(canvas);
     }
 
     /// <summary>The inactive shop panel: a Buy button for each ShopItems product, Restore, WatchAD and Close.</summary>
     static GameObject ShopPanel(Transform canvas)
     {
-        var panel = Obj("ShopPanel", canvas, false);
+        var panel = Engine.Cover(Obj("ShopPanel", canvas, false));
         var shop = panel.AddComponent<Shop>();
         for (int i = 0; i < 6; i++)
         {

@@ -13,33 +13,6 @@ static partial class Scenes
         PlayerInfo(ui, canvas, "player", "Player");
         PlayerInfo(ui, canvas, "challenger", "Challenger");
 
-        var waiting = Obj("Waiting", canvas);
-        Set(ui, "waitingForPlayerPanel", Label("WaitingForPlayer", waiting.transform, "Waiting for the other player...", "في انتظار اللاعب الآخر...").gameObject);
-        var back = Btn("BackToLobby", waiting.transform, ui.BackToLobby);
-        back.interactable = false;
-        Set(ui, "backToLobbyBtn", back);
-        var result = Obj("Result", canvas, false);
-        Set(ui, "resultPanel", result);
-        Set(ui, "resultTxt", Label("ResultText", result.transform).GetComponent<UIArabic>());
-
-        var end = Obj("WinLosePanel", canvas, false);
-        Set(ui, "winLosePanel", end);
-        Set(ui, "winLoseTitle", Label("WinLoseTitle", end.transform).GetComponent<UIArabic>());
-        Set(ui, "playerScoreTxt", Label("PlayerScore", end.transform).GetComponent<UIArabic>());
-        Set(ui, "challengerScoreTxt", Label("ChallengerScore", end.transform).GetComponent<UIArabic>());
-        var award = Obj("WinLoseCoins", end.transform, false);
-        Set(ui, "winLoseCoins", award);
-        Set(ui, "winLoseCoinsTxt", Label("WinLoseCoinsText", award.transform, "+ 2000", "+ 2000").GetComponent<UIArabic>());
-        Set(ui, "winLoseMessageTxt", Label("WinLoseMessage", end.transform, "", "", false).GetComponent<UIArabic>());
-        Btn("Rematch", end.transform, ui.Rematch);
-        Btn("BackToLobby", end.transform, ui.BackToLobby);
-        Btn("BackToMainMenu", end.transform, ui.BackToMainMenu);
-        Set(ui, "challengePopup", ChallengePopupPanel(canvas));
-        var disconnected = Obj("DisconnectedPanel", canvas, false);
-        Label("DisconnectedText", disconnected.transform, "Connection lost", "انقطع الاتصال");
-        Btn("BackToMainMenu", disconnected.transform, ui.BackToMainMenu);
-        Set(ui, "disconnectedPanel", disconnected);
-
         Set(ui, "timerTxt", Label("Timer", canvas).GetComponent<UIArabic>());
         Set(ui, "questionNumberTxt", Label("QuestionNumber", canvas).GetComponent<UIArabic>());
         Set(ui, "questionImage", Img("Picture", canvas));
@@ -61,6 +34,33 @@ static partial class Scenes
         Set(ui, "remove2Cost", 1000);
         Set(ui, "solveBtn", Btn("Solve", canvas, ui.Solve));
         Set(ui, "solveCost", 1000);
+
+        var waiting = Engine.Cover(Obj("Waiting", canvas));
+        Set(ui, "waitingForPlayerPanel", Label("WaitingForPlayer", waiting.transform, "Waiting for the other player...", "في انتظار اللاعب الآخر...").gameObject);
+        var back = Btn("BackToLobby", waiting.transform, ui.BackToLobby);
+        back.interactable = false;
+        Set(ui, "backToLobbyBtn", back);
+        var result = Engine.Cover(Obj("Result", canvas, false));
+        Set(ui, "resultPanel", result);
+        Set(ui, "resultTxt", Label("ResultText", result.transform).GetComponent<UIArabic>());
+
+        var end = Engine.Cover(Obj("WinLosePanel", canvas, false));
+        Set(ui, "winLosePanel", end);
+        Set(ui, "winLoseTitle", Label("WinLoseTitle", end.transform).GetComponent<UIArabic>());
+        Set(ui, "playerScoreTxt", Label("PlayerScore", end.transform).GetComponent<UIArabic>());
+        Set(ui, "challengerScoreTxt", Label("ChallengerScore", end.transform).GetComponent<UIArabic>());
+        var award = Obj("WinLoseCoins", end.transform, false);
+        Set(ui, "winLoseCoins", award);
+        Set(ui, "winLoseCoinsTxt", Label("WinLoseCoinsText", award.transform, "+ 2000", "+ 2000").GetComponent<UIArabic>());
+        Set(ui, "winLoseMessageTxt", Label("WinLoseMessage", end.transform, "", "", false).GetComponent<UIArabic>());
+        Btn("Rematch", end.transform, ui.Rematch);
+        Btn("BackToLobby", end.transform, ui.BackToLobby);
+        Btn("BackToMainMenu", end.transform, ui.BackToMainMenu);
+        Set(ui, "challengePopup", ChallengePopupPanel(canvas));
+        var disconnected = Engine.Cover(Obj("DisconnectedPanel", canvas, false));
+        Label("DisconnectedText", disconnected.transform, "Connection lost", "انقطع الاتصال");
+        Btn("BackToMainMenu", disconnected.transform, ui.BackToMainMenu);
+        Set(ui, "disconnectedPanel", disconnected);
     }
 
     /// <summary>One side's picture with its name under it (in a hidden frame), its name beside and five score icons.</summary>

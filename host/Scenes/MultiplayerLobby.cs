@@ -7,9 +7,12 @@ static partial class Scenes
     {
         var canvas = Obj("Canvas").transform;
         var lobby = Obj("Lobby", canvas).AddComponent<MultiplayerLobbyUIManager>();
-        Set(lobby, "challengePopup", ChallengePopupPanel(canvas));
+        GameObject findPanel = null, friendsPanel = null;
+        Btn("FindMatch", canvas, () => findPanel.SetActive(true));
+        Btn("Friends", canvas, () => friendsPanel.SetActive(true));
+        Btn("Back", canvas, lobby.BackToMainMenu);
 
-        var findPanel = Obj("FindMatchPanel", canvas, false);
+        findPanel = Engine.Cover(Obj("FindMatchPanel", canvas, false));
         var find = findPanel.AddComponent<FindMatchPanel>();
         Set(find, "title", Label("FindMatchTitle", findPanel.transform, "Find a match", "ابحث عن مباراة").GetComponent<UIArabic>());
         var categories = Obj("Categories", findPanel.transform);
@@ -19,9 +22,8 @@ static partial class Scenes
         Set(find, "euro2016Toggle", euro);
         Set(find, "confirmationBtn", Btn("Find", findPanel.transform, find.FindMatch));
         Set(find, "cancelBtn", Btn("Cancel", findPanel.transform, find.CancelMatch, false));
-        Btn("FindMatch", canvas, () => findPanel.SetActive(true));
 
-        var friendsPanel = Obj("FacebookFriendsPanel", canvas, false);
+        friendsPanel = Engine.Cover(Obj("FacebookFriendsPanel", canvas, false));
         var friends = friendsPanel.AddComponent<FacebookFriendsPanel>();
         var friendsEuro = Tgl("Euro2016", friendsPanel.transform, true);
         friendsEuro.onValueChanged.AddListener(isOn => friends.OnCategoryChanged());
@@ -36,15 +38,14 @@ static partial class Scenes
         challenge.interactable = false;
         Set(card, "_ChallengeBtn", challenge);
         Set(friends, "friendUICard", Engine.Prefab(card));
-        Btn("Friends", canvas, () => friendsPanel.SetActive(true));
-
-        Btn("Back", canvas, lobby.BackToMainMenu);
+        Btn("Close", friendsPanel.transform, () => friendsPanel.SetActive(false));
+        Set(lobby, "challengePopup", ChallengePopupPanel(canvas));
     }
 
     /// <summary>The inactive challenge popup of the lobby and the match: its screen binds it.</summary>
     static ChallengePopup ChallengePopupPanel(Transform canvas)
     {
-        var panel = Obj("ChallengePopup", canvas, false);
+        var panel = Engine.Cover(Obj("ChallengePopup", canvas, false));
         var popup = panel.AddComponent<ChallengePopup>();
         Set(popup, "profilePicture", Img("ChallengerPicture", panel.transform, false));
         Set(popup, "messageTxt", Label("ChallengeMessage", panel.transform).GetComponent<UIArabic>());

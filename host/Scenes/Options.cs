@@ -19,16 +19,16 @@ static partial class Scenes
         free.onClick.AddListener(() => options.WatchAD(free.gameObject));
         Btn("Back", canvas, options.Back);
 
-        options.resetPanel = Obj("ResetPanel", canvas, false);
+        options.resetPanel = Engine.Cover(Obj("ResetPanel", canvas, false));
         Label("ResetText", options.resetPanel.transform, "Reset all your progress?", "هل تريد مسح كل تقدمك؟");
         Btn("Ok", options.resetPanel.transform, options.DoReset);
         Btn("Cancel", options.resetPanel.transform, options.CloseResetPanel);
 
-        options.RatePanel = Obj("RatePanel", canvas, false);
+        options.RatePanel = Engine.Cover(Obj("RatePanel", canvas, false));
         Label("RateText", options.RatePanel.transform, "Enjoying the game? Rate us!", "هل أعجبتك اللعبة؟ قيّمنا!");
         Btn("CloseRate", options.RatePanel.transform, options.CloseRatePanel);
 
-        options.helpPanel = Obj("HelpPanel", canvas, false);
+        options.helpPanel = Engine.Cover(Obj("HelpPanel", canvas, false));
         Label("HelpText", options.helpPanel.transform, "Answer the questions to earn coins; use the hints when you are stuck.",
             "أجب عن الأسئلة لتربح العملات واستخدم المساعدات عندما تحتار في الإجابة.", width: 300);
         Btn("CloseHelp", options.helpPanel.transform, options.CloseHelpPanel);

@@ -152,7 +152,7 @@ namespace UnityEngine
             var live = Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Behaviour>().ToList();
             foreach (var b in live.Where(b => !b.started && b.awoken && b.enabled && !b.destroyed)) { b.started = true; Send(b, "Start"); }
             foreach (var b in live.Where(b => b.started && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy)) Send(b, "Update");
-            foreach (var i in invokes.Where(i => i.at <= Time.time).OrderBy(i => i.at).ToList())
+            foreach (var i in invokes.Where(i => Due(i.at)).OrderBy(i => i.at).ToList())
             {
                 invokes.Remove(i);
                 if (!i.owner.destroyed) Send(i.owner, i.method);
@@ -185,11 +185,13 @@ namespace UnityEngine
             if (sceneToLoad != null) LoadScene(sceneToLoad);
         }
 
+        static bool Due(float at) { return Time.time >= at - 0.0001f; }
+
         static bool Ready(Coroutine c)
         {
             switch (c.waitFor)
             {
-                case float at: return Time.time >= at - 0.0001f;
+                case float at: return Due(at);
                 case WWW www: return www.isDone;
                 case Coroutine other: return other.done;
                 default: return true;
@@ -229,6 +231,7 @@ namespace UnityEngine
                 var copy = g.transform is RectTransform ? new GameObject(g.name, typeof(RectTransform)) : new GameObject(g.name);
                 copy.tag = g.tag;
                 copy.activeSelfField = g.activeSelfField;
+                copy.covers = g.covers;
                 map[g] = copy;
                 map[g.transform] = copy.transform;
                 copy.transform.CopyFrom(g.transform);
@@ -265,10 +268,24 @@ namespace UnityEngine
                 }
         }
 
-        /// <summary>Taps the n-th active, interactable button, toggle or GUI button with that name.</summary>
+        /// <summary>Marks a panel made by a scene builder as covering the screen: while it is shown, what is drawn before it and not inside it cannot be tapped.</summary>
+        public static GameObject Cover(GameObject panel)
+        {
+            panel.covers = true;
+            return panel;
+        }
+
+        /// <summary>What a tap can reach: the objects shown, in drawing order (each root as made, then its children), from the last covering panel shown on.</summary>
+        static List<GameObject> Reachable()
+        {
+            var drawn = Live().Where(g => g.transform.parent == null).SelectMany(Tree).Where(g => g.activeInHierarchy && Shown(g)).ToList();
+            return drawn.Skip(Math.Max(0, drawn.FindLastIndex(g => g.covers))).ToList();
+        }
+
+        /// <summary>Taps the n-th reachable, interactable button, toggle or GUI button with that name.</summary>
         public static bool Tap(string name, int n = 1)
         {
-            var targets = Live().Where(g => g.activeInHierarchy && g.name == name && Shown(g) && Interactable(g)).SelectMany(g => g.components).Where(Tappable).ToList();
+            var targets = Reachable().Where(g => g.name == name && Interactable(g)).SelectMany(g => g.components).Where(Tappable).ToList();
             if (n <= targets.Count)
             {
                 try
@@ -312,7 +329,7 @@ namespace UnityEngine
                     if (!string.IsNullOrEmpty(text)) sb.Append("  " + g.name + ": " + text.Replace("\n", "\n    ") + "\n");
                 }
             foreach (var l in guiLabels) sb.Append("  gui: " + l.Replace("\n", "\n    ") + "\n");
-            var taps = live.Where(g => Interactable(g) && g.components.Any(Tappable))
+            var taps = Reachable().Where(g => Interactable(g) && g.components.Any(Tappable))
                 .Select(g => g.components.OfType<Toggle>().Any() ? g.name + (g.GetComponent<Toggle>().isOn ? " [x]" : " [ ]") : g.name).Concat(guiButtons)
                 .GroupBy(x => x).Select(x => x.Count() > 1 ? x.Key + " (x" + x.Count() + ")" : x.Key);
             sb.Append("  tap: " + string.Join(" | ", taps) + "\n");

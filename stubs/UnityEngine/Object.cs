@@ -41,7 +41,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         [NonSerialized] internal List<Component> components = new List<Component>();
-        [NonSerialized] internal bool kept, asset, activeSelfField = true;
+        [NonSerialized] internal bool kept, asset, covers, activeSelfField = true;
         public string tag = "Untagged";
         public Transform transform { get; private set; }
 

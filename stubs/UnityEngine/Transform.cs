@@ -24,6 +24,7 @@ namespace UnityEngine
             if (p != null) p.children.Add(this);
             if (!was && gameObject.activeInHierarchy) Engine.Activate(gameObject);
         }
+        public void SetAsLastSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Add(this); } }
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
         internal virtual void CopyFrom(Transform t) { position = t.position; localScale = t.localScale; eulerAngles = t.eulerAngles; }
     }
