@@ -23,7 +23,7 @@ public class MultiplayerTests
         Assert.Contains("== MultiplayerGameplay ==\n  PlayerName: Player\n  ChallengerName: Karim\n", match);
         Assert.Matches("QuestionNumber: Question 1\n  Picture: \\[picture u\\d+_\\d\\]\n  Question: UAE Q", match);
 
-        var offline = Path.Combine(Path.GetTempPath(), "players-" + Guid.NewGuid().ToString("N") + ".json");
+        var offline = Path.GetTempFileName();
         File.WriteAllText(offline, "[{ \"id\": \"salma\", \"name\": \"Salma\", \"facebookId\": \"100002\", \"online\": false }]");
         var none = HostRun.Play(Lobby + "tap FindMatch\nwait 3\ntap Find\ntap Cancel\nwait 1\ntap FindMatch\ntap Cancel\nwait 1", null, ("GAMESPARKS_PLAYERS", offline));
         Assert.Contains("FindMatchTitle: Match not found, try again\n  tap: Euro2016 [x] | Find |", none);
@@ -45,7 +45,7 @@ public class MultiplayerTests
         Assert.Contains("ChallengeMessage: Waiting for Karim to respond", output);
         Assert.Contains("== MultiplayerGameplay ==\n  PlayerName: Player\n  ChallengerName: Karim\n", HostRun.LastScreen(output));
 
-        var challenger = Path.Combine(Path.GetTempPath(), "players-" + Guid.NewGuid().ToString("N") + ".json");
+        var challenger = Path.GetTempFileName();
         File.WriteAllText(challenger, "[{ \"id\": \"layla\", \"name\": \"Layla\", \"facebookId\": \"100007\", \"online\": true, \"challenge\": { \"after\": 5, \"category\": \"UAE\" } }]");
         var challenged = HostRun.Play(Lobby + "wait 5\ntap Accept\nwait 2", null, ("GAMESPARKS_PLAYERS", challenger));
         Assert.Contains("ChallengeMessage: Layla challenges you\n  tap: Accept | Decline", challenged);
