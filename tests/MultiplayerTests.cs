@@ -49,9 +49,10 @@ public class MultiplayerTests
         File.WriteAllText(challenger, "[{ \"id\": \"layla\", \"name\": \"Layla\", \"facebookId\": \"100007\", \"online\": true, \"challenge\": { \"after\": 5, \"category\": \"UAE\" } }]");
         var challenged = HostRun.Play(Lobby + "wait 5\ntap Accept\nwait 2", null, ("GAMESPARKS_PLAYERS", challenger));
         Assert.Contains("ChallengeMessage: Layla challenges you\n  tap: Accept | Decline", challenged);
-        Assert.StartsWith("== MultiplayerGameplay ==", HostRun.LastScreen(challenged));
+        Assert.Contains("WaitingForPlayer: Waiting for the other player...\n  tap: Logs", challenged);
         Assert.Contains("ChallengerName: Layla\n", HostRun.LastScreen(challenged));
-        Assert.Contains("WaitingForPlayer: Waiting for the other player...\n  tap: Logs", HostRun.LastScreen(challenged));
+        Assert.Contains("QuestionNumber: Question 1\n", HostRun.LastScreen(challenged));
+        Assert.Contains("tap: Answer1 | Answer2 | Answer3 | Answer4 | Remove2 | Solve | Logs", HostRun.LastScreen(challenged));
     }
 
     [Fact]
@@ -225,9 +226,7 @@ public class ChallengeToYouTests
         Assert.StartsWith("== MultiplayerGameplay ==", match);
         Assert.Contains("ChallengerName: Youssef\n", match);
         Assert.Contains("WaitingForPlayer: Waiting for the other player...\n  tap: Logs", match);
-        Assert.Contains("tap: BackToLobby", After(10));
-        Backend.TakeTurn(true);
-        Assert.Contains("QuestionNumber: Question 1\n", After(1));
+        Assert.Contains("QuestionNumber: Question 1\n", After(2));
         Backend.Disconnect();
         Assert.Contains("DisconnectedText: Connection lost\n", After(1));
         Engine.LoadScene("MultiplayerLobby");

@@ -139,6 +139,7 @@ namespace GameSparks.Core
             c.NextPlayer = c.Challenger.Id;
             c.started = true;
             Send(new ChallengeStartedMessage { Challenge = c });
+            if (c.Challenger != Me) TheirTurn(c);
         }
 
         internal static void Answered(GSChallenge c, bool correct)
@@ -146,7 +147,12 @@ namespace GameSparks.Core
             c.myTurns++;
             if (correct) c.myScore++;
             c.NextPlayer = c.opponent.Id;
-            if (Over(c)) return;
+            if (!Over(c)) TheirTurn(c);
+        }
+
+        /// <summary>The other player answers, right or wrong at random, a moment after the turn became theirs, unless a test's call took it first.</summary>
+        static void TheirTurn(GSChallenge c)
+        {
             int theirTurns = c.theirTurns;
             Later(Moment, () => { if (challenge == c && c.theirTurns == theirTurns) TakeTurn(UnityEngine.Random.Range(0, 2) == 1); });
         }
