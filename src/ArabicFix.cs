@@ -27,8 +27,9 @@ public static class ArabicFix {
 	// Breaks the text into lines of roughly one character per ten units of width,
 	// hyphenating words that are longer than a whole line
 	private static string WordWrap(string str, int width) {
-		// Ten units of width per character, e.g. a width of 110 allows 11 characters per line.
-		width /= 10;
+		// Ten units of width per character, e.g. a width of 110 allows 11 characters per line, and at
+		// least two, so a broken line keeps one character before its hyphen.
+		width = Math.Max(width / 10, 2);
 		string[] words = Explode(str, splitChars);
 		int lineLength = 0;
 		StringBuilder result = new StringBuilder();

@@ -73,7 +73,7 @@ public class CategoryUICard : MonoBehaviour
 			// (int)(0.25 * 100) = 25%.
 			_progressBar.maxValue = numberOfQuestions;
 			_progressBar.value = numberOfAnsweredQuestions;
-			if (numberOfAnsweredQuestions != 1)
+			if (numberOfAnsweredQuestions != 0)
 				_progressBarTxt.GetComponent<UIArabic> ().SetText ((int)(numberOfAnsweredQuestions * 1f / numberOfQuestions * 1f * 100f) + "%", (int)(numberOfAnsweredQuestions * 1f / numberOfQuestions * 1f * 100f) + "%");
 			else
 				_progressBarTxt.GetComponent<UIArabic> ().SetText ((0) + "%", (0) + "%");

@@ -31,10 +31,14 @@ public class FindMatchPanel : MonoBehaviour
 
 	public void FindMatch()
 	{
-		// The callback ignores its flag, so the panel switches to the searching state whatever the
-		// server reports.
+		// A search that could not be started is shown as not found, so it can be tried again.
 		GSManager.Instance.FindMatch(isFinding =>
         {
+			if (!isFinding)
+			{
+				OnMatchNotFound();
+				return;
+			}
 			// switch panel
             title.SetText("Finding match...", "جاري البحث ...");
             confirmationBtn.gameObject.SetActive(false);

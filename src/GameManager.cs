@@ -302,13 +302,14 @@ public class GameManager : MonoBehaviour
 
     public bool PurchaseQuestion(QuestionCategory category, QuestionSubCategory subCategory, int questionNumber, bool watchedAd = false)
     {
-        // After a watched ad the question unlocks even when coins are short. The cost is still
-        // deducted, so the balance can go negative.
+        // After a watched ad the question unlocks even when coins are short, and the ad pays
+        // for it in place of the coins.
         if (_purchaseQuestionCost <= Coins || watchedAd)
         {
             _questionCategories[_questionCategoriesIdx[category][subCategory]].UpdateLastUnlockedQuestion(ref questionNumber, true);
 
-            Coins -= _purchaseQuestionCost;
+            if (!watchedAd)
+                Coins -= _purchaseQuestionCost;
           
 
             Raise_OnCoinsUpdated(Coins);
@@ -484,6 +485,9 @@ public class GameManager : MonoBehaviour
     {
         string html = string.Empty;
         HttpWebRequest req = (HttpWebRequest)WebRequest.Create(resource);
+        // The check runs on the main thread at start, so a slow or dead network gives up after
+        // five seconds.
+        req.Timeout = 5000;
         try
         {
             using (HttpWebResponse resp = (HttpWebResponse)req.GetResponse())

@@ -212,10 +212,10 @@ public class LevelSelectionUIManager : MonoBehaviour
         {
             if (categoryData.NumberOfQuestions <= totalNumberOfQuestions)
             {
-                int count = categoryData.NumberOfQuestions - totalNumberOfQuestions;
+                int count = totalNumberOfQuestions - categoryData.NumberOfQuestions;
                 for (var i = 0; i < count; i++)
                 {
-                    Destroy(_questionsPanel.GetChild(_questionsPanel.childCount - 1).gameObject);
+                    Destroy(_questionsPanel.GetChild(_questionsPanel.childCount - 1 - i).gameObject);
                 }
             }
         }

@@ -527,12 +527,12 @@ public class MultiplayerGameplayUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Needs strictly more coins than the cost, so a balance equal to the cost is refused. When
-    /// refused, the coin icon shakes and then returns to its earlier rotation.
+    /// Needs at least as many coins as the cost. When refused, the coin icon shakes and then
+    /// returns to its earlier rotation.
     /// </summary>
     private bool CheckSufficientCoinsAndBuy(int cost)
     {
-        if (cost < GameManager.Instance.Coins)
+        if (cost <= GameManager.Instance.Coins)
         {
             GameManager.Instance.Coins -= cost;
             return true;

@@ -213,6 +213,9 @@ public class UIArabic : MonoBehaviour {
          */
     public void SetText(string _englishText, string _arabicText = "")
     {
+        // Both texts are kept, so a later language change shows the text set last.
+        englishText = _englishText;
+        arabicText = _arabicText;
 
         if (isInputDependent)
         {
@@ -301,7 +304,7 @@ public class UIArabic : MonoBehaviour {
                         else
                             if (this.gameObject.name == "free")
                         {
-                            textUI.text = ArabicFix.Fix(arabicText, rect.rect.width);
+                            textUI.text = ArabicFix.Fix(_arabicText, rect.rect.width);
                             textUI.fontSize = 40;
                         }
                         else

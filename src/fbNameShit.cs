@@ -28,9 +28,7 @@ public class fbNameShit : MonoBehaviour
             name.gameObject.SetActive(true);
             if (UIArabic.currentLangauge == Langauge.Arabic)
             {
-                // The two language strings here are the reverse of the ones in waiter. Only waiter
-                // puts the Arabic greeting in the Arabic slot.
-                transform.GetComponent<UIArabic>().SetText("مرحب ", "");
+                transform.GetComponent<UIArabic>().SetText("", "مرحب ");
             }
             else
             {

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Xunit;
 
 public class ArabicFixTests
@@ -13,6 +14,17 @@ public class ArabicFixTests
     public void WrapsAtOneCharacterPer10UnitsHyphenatingLongWords(string text, float width, string shown)
     {
         Assert.Equal(shown, ArabicFix.Fix(text, false, false, width));
+    }
+
+    [Fact]
+    public void WidthsUnderTwoCharactersStillBreakWordsTwoCharactersALine()
+    {
+        foreach (var width in new[] { 5f, 15f })
+        {
+            var wrap = Task.Run(() => ArabicFix.Fix("abc", false, false, width));
+            Assert.True(wrap.Wait(5000));
+            Assert.Equal("a-\nbc", wrap.Result);
+        }
     }
 
     [Fact]

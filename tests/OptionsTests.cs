@@ -1,8 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
@@ -117,6 +119,19 @@ public class OptionsTests
         Assert.All(Online.Value, run => Assert.Single(run.Split('\n'), l => l == "log: Play Games signed in"));
         Assert.DoesNotContain("Play Games", string.Join("", First.Value));
     }
+
+    [Fact]
+    public void StartGivesUpTheConnectivityCheckWhenThePageNeverAnswers()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var watch = Stopwatch.StartNew();
+        var run = HostRun.Play("", null, ("http_proxy", "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port));
+        listener.Stop();
+        Assert.InRange(watch.Elapsed.TotalSeconds, 0, 30);
+        Assert.Contains("== MainMenu ==", run);
+        Assert.DoesNotContain("Play Games", run);
+    }
 }
 
 [Collection("Engine")]
@@ -155,7 +170,7 @@ public class OptionsInProcessTests
     }
 
     [Fact]
-    public void ArabicLabelsWrapTheQuestionAtHalfWidthAndAt110WhenTheWidthIsUnknown()
+    public void ArabicLabelsWrapTheQuestionAtHalfWidthAt110WhenTheWidthIsUnknownAndShowTheTextSetLast()
     {
         var text = "أجب عن الأسئلة لتربح العملات";
         UIArabic.currentLangauge = Langauge.Arabic;
@@ -169,5 +184,19 @@ public class OptionsInProcessTests
             Assert.Equal(ArabicFix.Fix(text, wrapAt), label.text);
             UnityEngine.Object.Destroy(go);
         }
+        // "free" wraps the text passed; an English label shows its Arabic text when the language changes.
+        var free = new GameObject("free", typeof(RectTransform));
+        free.SetActive(false);
+        ((RectTransform)free.transform).sizeDelta = new Vector2(300, 100);
+        var freeLabel = free.AddComponent<Text>();
+        var uiArabic = free.AddComponent<UIArabic>();
+        uiArabic.SetText("", text);
+        Assert.Equal(ArabicFix.Fix(text, 300), freeLabel.text);
+        UIArabic.currentLangauge = Langauge.English;
+        uiArabic.SetText("Answer the questions", "أجب عن الأسئلة");
+        UIArabic.currentLangauge = Langauge.Arabic;
+        typeof(UIArabic).GetMethod("UpdateText", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(uiArabic, null);
+        Assert.Equal(ArabicFix.Fix("أجب عن الأسئلة", 300), freeLabel.text);
+        UnityEngine.Object.Destroy(free);
     }
 }

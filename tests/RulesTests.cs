@@ -149,7 +149,7 @@ public class RulesTests
         const QuestionSubCategory none = QuestionSubCategory.None;
         gm.Coins = 999;
         Assert.Equal((false, 999), (gm.PurchaseQuestion(QuestionCategory.Legends, none, 5), gm.Coins));
-        Assert.Equal((true, -1, 5), (gm.PurchaseQuestion(QuestionCategory.Legends, none, 5, true), gm.Coins, gm.GetCategoryData(QuestionCategory.Legends).LastUnlockedQuestion));
+        Assert.Equal((true, 999, 5), (gm.PurchaseQuestion(QuestionCategory.Legends, none, 5, true), gm.Coins, gm.GetCategoryData(QuestionCategory.Legends).LastUnlockedQuestion));
         gm.Coins = 4999;
         Assert.Equal((false, 4999, 0), (gm.PurchaseCategory(QuestionCategory.Copa, none, 5000), gm.Coins, PlayerPrefs.GetInt(GameManager.PlayerPrefsKey_IsCopaBought)));
         gm.Coins = 5000;
