@@ -17,13 +17,13 @@ public class ArabicFixTests
     }
 
     [Fact]
-    public void WidthsUnderTwoCharactersStillBreakWordsTwoCharactersALine()
+    public async Task WidthsUnderTwoCharactersStillBreakWordsTwoCharactersALine()
     {
         foreach (var width in new[] { 5f, 15f })
         {
             var wrap = Task.Run(() => ArabicFix.Fix("abc", false, false, width));
-            Assert.True(wrap.Wait(5000));
-            Assert.Equal("a-\nbc", wrap.Result);
+            Assert.Same(wrap, await Task.WhenAny(wrap, Task.Delay(5000)));
+            Assert.Equal("a-\nbc", await wrap);
         }
     }
 
