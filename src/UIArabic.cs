@@ -245,7 +245,6 @@ public class UIArabic : MonoBehaviour {
                         // With no Arabic text or no RectTransform, the English string is shown
                         // unchanged.
                         textUI.text = _englishText;
-                        arabicText = _arabicText;
                         Debug.Log(gameObject.name);
                     }
 
@@ -264,7 +263,6 @@ public class UIArabic : MonoBehaviour {
                         textUI = GetComponent<Text>();
                     }
                     textUI.text = _englishText;
-                    englishText = _englishText;
                     if (engFont != null)
                     {
                         textUI.font = engFont;
@@ -315,7 +313,6 @@ public class UIArabic : MonoBehaviour {
                         // With no Arabic text or no RectTransform, the English string is shown
                         // unchanged.
                         textUI.text = _englishText;
-                        arabicText = _arabicText;
                     }
                     if (arabFont != null)
                     {
@@ -332,7 +329,6 @@ public class UIArabic : MonoBehaviour {
                         textUI = GetComponent<Text>();
                     }
                     textUI.text = _englishText;
-                    englishText = _englishText;
                     if (engFont != null)
                     {
                         textUI.font = engFont;
