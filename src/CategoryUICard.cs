@@ -38,7 +38,7 @@ public class CategoryUICard : MonoBehaviour
 			// "isLegendsBought" pref is 1.
 			if ((GameManager.Instance.GetCategoryData(QuestionCategory.Euro2016,QuestionSubCategory.None).IsCompleted &&
 				GameManager.Instance.GetCategoryData(QuestionCategory.UAE,QuestionSubCategory.None).IsCompleted &&
-				GameManager.Instance.GetCategoryData(QuestionCategory.Saudi,QuestionSubCategory.None).IsCompleted) || PlayerPrefs.GetInt("isLegendsBought",0) == 1)
+				GameManager.Instance.GetCategoryData(QuestionCategory.Saudi,QuestionSubCategory.None).IsCompleted) || PlayerPrefs.GetInt(GameManager.PlayerPrefsKey_IsLegendsBought,0) == 1)
 			{
 				isOpened = true;
 				_lock.gameObject.SetActive(false);
@@ -51,7 +51,7 @@ public class CategoryUICard : MonoBehaviour
 			// Copa uses the same three-category rule with its own "isCopaBought" pref.
 			if ((GameManager.Instance.GetCategoryData(QuestionCategory.Euro2016,QuestionSubCategory.None).IsCompleted &&
 				GameManager.Instance.GetCategoryData(QuestionCategory.UAE,QuestionSubCategory.None).IsCompleted &&
-				GameManager.Instance.GetCategoryData(QuestionCategory.Saudi,QuestionSubCategory.None).IsCompleted)|| PlayerPrefs.GetInt("isCopaBought",0) == 1)
+				GameManager.Instance.GetCategoryData(QuestionCategory.Saudi,QuestionSubCategory.None).IsCompleted)|| PlayerPrefs.GetInt(GameManager.PlayerPrefsKey_IsCopaBought,0) == 1)
 			{
 				isOpened = true;
 				_lock.gameObject.SetActive(false);

@@ -109,7 +109,7 @@ public class ChallengePopup : MonoBehaviour
                 break;
             case ChallengeRequestState.Started:
                 // Started loads the multiplayer scene directly from the event.
-                SceneManager.LoadScene("MultiplayerGameplay");
+                SceneManager.LoadScene(GameManager.Scene_MultiplayerGameplay);
                 break;
             case ChallengeRequestState.Declined:
                 // Any non-empty message is read as the other player being in a game, whatever its

@@ -80,7 +80,7 @@ public class GameManager : MonoBehaviour
         {
             // The score is reported before it is stored, so the leaderboard receives the new value
             // even if nothing else changes.
-            Social.ReportScore(value, "YOUR_LEADERBOARD_ID", (bool success) =>
+            Social.ReportScore(value, googleplayserviceCostants.leaderboard_top_player, (bool success) =>
             {
             });
             PlayerPrefs.SetInt(PlayerPrefsKey_Coins, value);
@@ -213,7 +213,7 @@ public class GameManager : MonoBehaviour
 
     public void ShowLEaderboard()
     {
-        PlayGamesPlatform.Instance.ShowLeaderboardUI("YOUR_LEADERBOARD_ID");
+        PlayGamesPlatform.Instance.ShowLeaderboardUI(googleplayserviceCostants.leaderboard_top_player);
     }
 
     public CategoryData GetCategoryData(QuestionCategory category, QuestionSubCategory subCategory = QuestionSubCategory.None)

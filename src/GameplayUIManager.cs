@@ -476,7 +476,7 @@ public class GameplayUIManager : MonoBehaviour
 
     public void ToLevelsSelection()
 	{
-		SceneManager.LoadScene("LevelSelection");
+		SceneManager.LoadScene(GameManager.Scene_LevelSelection);
 	}
 
 	private void UpdateCoinsText(int coins)

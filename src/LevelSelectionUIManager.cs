@@ -158,12 +158,12 @@ public class LevelSelectionUIManager : MonoBehaviour
                                 GameManager.Instance.SetCurrentQuestion(GameManager.Instance.CurrentCategory, GameManager.Instance.CurrentSubCategory, number, 1);
 
                                 wasInGameplay = true;
-                                SceneManager.LoadScene("Gameplay");
+                                SceneManager.LoadScene(GameManager.Scene_GamePlay);
                             });
                                 GameManager.Instance.SetCurrentQuestion(questionCategory, questionSubCategory, number, 1);
 
                                 wasInGameplay = true;
-                                SceneManager.LoadScene("Gameplay");
+                                SceneManager.LoadScene(GameManager.Scene_GamePlay);
                             }
                             else
                             {
@@ -190,7 +190,7 @@ public class LevelSelectionUIManager : MonoBehaviour
                         GameManager.Instance.SetCurrentQuestion(questionCategory, questionSubCategory, number, 1);
 
                         wasInGameplay = true;
-                        SceneManager.LoadScene("Gameplay");
+                        SceneManager.LoadScene(GameManager.Scene_GamePlay);
                     }, QuestionState.Unlocked);
                 }
                 else
@@ -200,7 +200,7 @@ public class LevelSelectionUIManager : MonoBehaviour
                         GameManager.Instance.SetCurrentQuestion(questionCategory, questionSubCategory, number, 1);
 
                         wasInGameplay = true;
-                        SceneManager.LoadScene("Gameplay");
+                        SceneManager.LoadScene(GameManager.Scene_GamePlay);
                     }, QuestionState.Solved);
                     // A card shown as solved is also recorded as answered in GameManager.
                     GameManager.Instance.AddAnsweredQuestion(category, subCategory, i + 1);
@@ -229,10 +229,10 @@ public class LevelSelectionUIManager : MonoBehaviour
         // goes to the main menu.
         if(wasInQuestions)
         {
-            SceneManager.LoadScene("LevelSelection");
+            SceneManager.LoadScene(GameManager.Scene_LevelSelection);
             wasInQuestions = false;
         } else
-        SceneManager.LoadScene("MainMenu");
+        SceneManager.LoadScene(GameManager.Scene_MainMenu);
     }
 
     private void UpdateCoinsText(int coins)

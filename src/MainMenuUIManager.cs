@@ -28,12 +28,12 @@ public class MainMenuUIManager : MonoBehaviour
 
 	public void StartSinglePlayer()
 	{
-        SceneManager.LoadScene("LevelSelection");
+        SceneManager.LoadScene(GameManager.Scene_LevelSelection);
 	}
 
 	public void StartMuliplayer()
 	{
-        SceneManager.LoadScene("MultiplayerLobby");
+        SceneManager.LoadScene(GameManager.Scene_MultiplayerLobby);
 	}
 
 	/// <summary>
@@ -46,7 +46,7 @@ public class MainMenuUIManager : MonoBehaviour
 
 	public void Options()
 	{
-		SceneManager.LoadScene("Options");
+		SceneManager.LoadScene(GameManager.Scene_Options);
 	}
 
 	/// <summary>

@@ -519,9 +519,9 @@ public class MultiplayerGameplayUIManager : MonoBehaviour
     {
         if (state == ChallengeRequestState.Withdrawn)
         {
-            if (SceneManager.GetActiveScene().name != "MultiplayerLobby")
+            if (SceneManager.GetActiveScene().name != GameManager.Scene_MultiplayerLobby)
             {
-                SceneManager.LoadScene("MultiplayerLobby");
+                SceneManager.LoadScene(GameManager.Scene_MultiplayerLobby);
             }
         }
     }
@@ -560,12 +560,12 @@ public class MultiplayerGameplayUIManager : MonoBehaviour
 
     public void BackToMainMenu()
     {
-        SceneManager.LoadScene("MainMenu");
+        SceneManager.LoadScene(GameManager.Scene_MainMenu);
     }
 
     public void BackToLobby()
     {
-        SceneManager.LoadScene("MultiplayerLobby");
+        SceneManager.LoadScene(GameManager.Scene_MultiplayerLobby);
     }
     #endregion
 

@@ -58,7 +58,7 @@ public class MusicManager : MonoBehaviour
    
     public void Play()
     {
-        if(Application.loadedLevelName != "Gameplay")
+        if(Application.loadedLevelName != GameManager.Scene_GamePlay)
         {
             index = 0;
             GetComponent<AudioSource>().clip = audios[index];
@@ -87,7 +87,7 @@ public class MusicManager : MonoBehaviour
 
     public void StupidDontPlayInGamePlay()
     {
-        if (Application.loadedLevelName == "Gameplay")
+        if (Application.loadedLevelName == GameManager.Scene_GamePlay)
             GetComponent<AudioSource>().Stop();
         else
         {

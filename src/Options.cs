@@ -71,7 +71,7 @@ public class Options : MonoBehaviour {
 	}
 	public void Back(){
 
-		SceneManager.LoadScene ("MainMenu");
+		SceneManager.LoadScene (GameManager.Scene_MainMenu);
 	}
 
 	public void ResetButtonClicked()

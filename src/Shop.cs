@@ -33,7 +33,7 @@ public class Shop : MonoBehaviour
         });
 
 	    Debug.Log("ASD..:");
-            if (Application.loadedLevelName == "Gameplay")
+            if (Application.loadedLevelName == GameManager.Scene_GamePlay)
             {
 	        GameplayUIManager.LazyCheckForCoins();
   	    }
