@@ -91,7 +91,7 @@ public class CategoryData : ScriptableObject
                 _isLastQuestionAnswered = true;
 
             // A saved completion raises OnCompleted again during load.
-            UpdateCompleted(PlayerPrefs.GetInt(PlayerPrefs_IsCompleted) == 1 ? true : false);
+            UpdateCompleted(PlayerPrefs.GetInt(PlayerPrefs_IsCompleted) == 1);
         }
         else
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using ArabicSupport;
@@ -56,7 +57,7 @@ public class GameplayUIManager : MonoBehaviour
 
 	private QuestionClass _currentQuestion;
 	private int _questionNumber;
-    private UnityEngine.Vector3[] answersPos;
+    private Vector3[] answersPos;
 
     private static GameplayUIManager instance;
 	private bool _isHelpUsed;
@@ -73,7 +74,7 @@ public class GameplayUIManager : MonoBehaviour
     private void Start()
 	{
         instance = this;
-        answersPos = new UnityEngine.Vector3[4];
+        answersPos = new Vector3[4];
         answersPos[0] = _answersCanvases[0].transform.position;
         answersPos[1] = _answersCanvases[1].transform.position;
         answersPos[2] = _answersCanvases[2].transform.position;
@@ -122,8 +123,8 @@ public class GameplayUIManager : MonoBehaviour
         winPanel_TitleText.GetComponent<UIArabic>().SetText("Correct!","اجابه صحيحه");
 
         losePanel.SetActive(false);
-        button_ASK.transform.localScale = UnityEngine.Vector3.one;
-        button_solve.transform.localScale = UnityEngine.Vector3.one;
+        button_ASK.transform.localScale = Vector3.one;
+        button_solve.transform.localScale = Vector3.one;
         button_solve.SetActive(true);
         button_ASK.SetActive(true);
         ClosePanels();
@@ -178,7 +179,7 @@ public class GameplayUIManager : MonoBehaviour
         panel_solve.SetActive(false);
         panel_5050.transform.localScale = new Vector3(0.5f,0.5f,0.5f);
         panel_5050.SetActive(true);
-        LeanTween.scale(panel_5050, UnityEngine.Vector3.one, 0.3f).setEase(LeanTweenType.easeInOutBack);
+        LeanTween.scale(panel_5050, Vector3.one, 0.3f).setEase(LeanTweenType.easeInOutBack);
     }
 
 	public void ShowSolvePanel()
@@ -186,7 +187,7 @@ public class GameplayUIManager : MonoBehaviour
 		panel_solve.SetActive(true);
 		panel_solve.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
 		panel_5050.SetActive(false);
-		LeanTween.scale(panel_solve, UnityEngine.Vector3.one, 0.3f).setEase(LeanTweenType.easeInOutBack);
+		LeanTween.scale(panel_solve, Vector3.one, 0.3f).setEase(LeanTweenType.easeInOutBack);
     }
 
     public void ClosePanels()
@@ -267,7 +268,7 @@ public class GameplayUIManager : MonoBehaviour
         }
         _isHelpUsed = false;
         winPanel.SetActive(true);
-        LeanTween.scale(winPanel, new UnityEngine.Vector3(1.2f,1.2f,1.2f), 0.1f).setEase(LeanTweenType.easeInOutBack).setLoopPingPong(1);
+        LeanTween.scale(winPanel, new Vector3(1.2f,1.2f,1.2f), 0.1f).setEase(LeanTweenType.easeInOutBack).setLoopPingPong(1);
 
     }
 
@@ -291,21 +292,21 @@ public class GameplayUIManager : MonoBehaviour
     {
         ClosePanels();
         Debug.Log("KO");
-        if (UnityEngine.Advertisements.Advertisement.IsReady("rewardedVideo"))
+        if (Advertisement.IsReady("rewardedVideo"))
         {
             rewardtype = type;
-            var options = new UnityEngine.Advertisements.ShowOptions { resultCallback = HandleShowResult };
-            UnityEngine.Advertisements.Advertisement.Show("rewardedVideo", options);
+            var options = new ShowOptions { resultCallback = HandleShowResult };
+            Advertisement.Show("rewardedVideo", options);
         }
     }
 
 
-    private void HandleShowResult(UnityEngine.Advertisements.ShowResult result)
+    private void HandleShowResult(ShowResult result)
     {
         // Only a finished ad gives a reward; skipped or failed ads give nothing.
         switch (result)
         {
-            case UnityEngine.Advertisements.ShowResult.Finished:
+            case ShowResult.Finished:
                 Debug.Log("The ad was successfully shown.");
                 Debug.Log(rewardtype);
                 if(rewardtype == 1)
@@ -329,10 +330,10 @@ public class GameplayUIManager : MonoBehaviour
                 }
                
                 break;
-            case UnityEngine.Advertisements.ShowResult.Skipped:
+            case ShowResult.Skipped:
                 Debug.Log("The ad was skipped before reaching the end.");
                 break;
-            case UnityEngine.Advertisements.ShowResult.Failed:
+            case ShowResult.Failed:
                 Debug.LogError("The ad failed to be shown.");
                 break;
         }
@@ -375,9 +376,9 @@ public class GameplayUIManager : MonoBehaviour
             {
                 _answersCanvases[ans - 1].GetComponent<Button>().image.color = new Color((float)255 / 255, (float)105 / 255, (float)105 / 255);
                 _answersCanvases[ans - 1].interactable = false;
-                LeanTween.scale(_answersCanvases[ans - 1].gameObject, UnityEngine.Vector3.zero, 0.3f).setEase(LeanTweenType.easeInOutBack);
+                LeanTween.scale(_answersCanvases[ans - 1].gameObject, Vector3.zero, 0.3f).setEase(LeanTweenType.easeInOutBack);
 
-                LeanTween.scale(_answersCanvases[ans - 1].gameObject, UnityEngine.Vector3.zero, 0.3f).setEase(LeanTweenType.easeInOutBack);
+                LeanTween.scale(_answersCanvases[ans - 1].gameObject, Vector3.zero, 0.3f).setEase(LeanTweenType.easeInOutBack);
                 i++;
             }
         }
@@ -465,12 +466,12 @@ public class GameplayUIManager : MonoBehaviour
                 break;
 		}
         // The completion ad plays only when an ad is ready; the panel opens either way.
-        if (UnityEngine.Advertisements.Advertisement.IsReady())
+        if (Advertisement.IsReady())
         {
-            UnityEngine.Advertisements.Advertisement.Show("video");
+            Advertisement.Show("video");
         }
 		_categoryCompletedPanel.SetActive(true);
-        LeanTween.scale(_categoryCompletedPanel, new UnityEngine.Vector3(1.2f, 1.2f, 1.2f), 0.1f).setEase(LeanTweenType.easeInOutBack).setLoopPingPong(1);
+        LeanTween.scale(_categoryCompletedPanel, new Vector3(1.2f, 1.2f, 1.2f), 0.1f).setEase(LeanTweenType.easeInOutBack).setLoopPingPong(1);
 
     }
 

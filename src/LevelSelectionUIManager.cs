@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -74,7 +75,7 @@ public class LevelSelectionUIManager : MonoBehaviour
                     card.UpdateCard();
                 });
                 _ResetCategoryPopup.gameObject.SetActive(true);
-                LeanTween.scale(_ResetCategoryPopup.gameObject, UnityEngine.Vector3.one, 0.1f).setEase(LeanTweenType.easeInOutBack);
+                LeanTween.scale(_ResetCategoryPopup.gameObject, Vector3.one, 0.1f).setEase(LeanTweenType.easeInOutBack);
             }
             else {
                 _title.GetComponent<UIArabic>().SetText("Select A Question", "اختار السؤال");
@@ -89,8 +90,7 @@ public class LevelSelectionUIManager : MonoBehaviour
             // only shake.
             if (categoryCard.Category == QuestionCategory.Legends || categoryCard.Category == QuestionCategory.Copa)
             {
-                var category = categoryCard.Category;
-                _purchasePopUp.ShowPurchasePanel(category, QuestionSubCategory.None, 0, (QuestionCategory qCategory, QuestionSubCategory qSubCategory, int cost) =>
+                _purchasePopUp.ShowPurchasePanel(categoryCard.Category, QuestionSubCategory.None, 0, (QuestionCategory qCategory, QuestionSubCategory qSubCategory, int cost) =>
                 {
                     if (GameManager.Instance.PurchaseCategory(qCategory, qSubCategory, cost))
                     {
@@ -169,7 +169,7 @@ public class LevelSelectionUIManager : MonoBehaviour
                             {
                                 // The ad callback grants 500 coins without checking the result,
                                 // then updates the coin text in the current language.
-                                _insufficientCoinsPanel.Open((UnityEngine.Advertisements.ShowResult result) =>
+                                _insufficientCoinsPanel.Open((ShowResult result) =>
                                 {
                                     GameManager.Instance.Coins += 500;
                                     GameManager.Instance.Raise_OnCoinsUpdated(GameManager.Instance.Coins);

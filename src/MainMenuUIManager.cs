@@ -23,7 +23,7 @@ public class MainMenuUIManager : MonoBehaviour
     {
         shop.transform.localScale =  new Vector3(0.5f, 0.5f, 0.5f);
         shop.SetActive(true);
-        LeanTween.scale(shop, UnityEngine.Vector3.one, 0.3f).setEase(LeanTweenType.easeInOutBack);
+        LeanTween.scale(shop, Vector3.one, 0.3f).setEase(LeanTweenType.easeInOutBack);
     }
 
 	public void StartSinglePlayer()

@@ -539,11 +539,10 @@ public class MultiplayerGameplayUIManager : MonoBehaviour
         }
         else
         {
-            Vector3 rot = Vector3.one;
-            rot = coinsIcon.transform.eulerAngles;
-            LeanTween.cancel(coinsIcon.gameObject);
-            LeanTween.rotateZ(coinsIcon.gameObject, -3, 0);
-            LeanTween.rotateZ(coinsIcon.gameObject, 3 * 2, 0.08f).setLoopPingPong(3).setEase(LeanTweenType.easeInOutBounce).setOnComplete(() =>
+            Vector3 rot = coinsIcon.transform.eulerAngles;
+            LeanTween.cancel(coinsIcon);
+            LeanTween.rotateZ(coinsIcon, -3, 0);
+            LeanTween.rotateZ(coinsIcon, 6, 0.08f).setLoopPingPong(3).setEase(LeanTweenType.easeInOutBounce).setOnComplete(() =>
             {
                 coinsIcon.transform.eulerAngles = rot;
             });

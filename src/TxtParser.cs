@@ -285,7 +285,7 @@ public class TxtParser : MonoBehaviour
         }
         Debug.Log(lineNum);
         question.imageName = imagesHolder.sprites[lineNum];
-        question.answer = System.Int32.Parse(imagesHolder.sprites[lineNum].name.Substring(imagesHolder.sprites[lineNum].name.Length - 1, 1));
+        question.answer = int.Parse(imagesHolder.sprites[lineNum].name.Substring(imagesHolder.sprites[lineNum].name.Length - 1, 1));
         return question;
     }
     // Update is called once per frame
