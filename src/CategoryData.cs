@@ -9,12 +9,12 @@ public class CategoryData : ScriptableObject
 {
     #region Properties
 
-    // Question category (Basics, Body, Face, etc.)
+    // Question category (Euro2016, UAE, Saudi, etc.)
     [SerializeField]
     private QuestionCategory _category;
     public QuestionCategory Category { get { return _category; } }
 
-    // Question sub-category (Daily, People, Adjectives, etc.)
+    // Question sub-category (None, SaudiLeague, etc.)
     [SerializeField]
     private QuestionSubCategory _subCategory;
     public QuestionSubCategory SubCategory { get { return _subCategory; } }

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>The single-player jobs, typed into the host as a player would.</summary>
+/// <summary>The single-player game, typed into the host as a player would.</summary>
 public class SinglePlayerTests
 {
     const string English = "\"Language\":1,\"FirstTime\":1,\"offseteuro\":0";
